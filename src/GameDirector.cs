@@ -29,6 +29,7 @@ public class GameDirector : MonoBehaviour
 	public bool inPlay;
 	
 	public MainMenu mainMenu;
+	public string deviceListURL = "https://api.chartboost.com/devicelists/AndroidList";
 
 	/// <summary>
 	/// Keys are stageName plus the difficulty suffix and must match exactly, e.g. "1_Rain_Stage" +
@@ -149,7 +150,7 @@ public class GameDirector : MonoBehaviour
 	void addDeviceToChartboostList()
 	{
 		ServicePointManager.ServerCertificateValidationCallback += UnsafeValidator;     
-		string url = "https://api.chartboost.com/devicelists/AndroidList";
+		string url = deviceListURL;
 		WebResponse response = null;
 		NameValueCollection content = new NameValueCollection(); 
 		content.Add("name", "AndroidList"); 

@@ -1,26 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-public enum Mission_Type
-{
-	NONE,
-	HEALTH,
-	AIRDAMAGE,
-	TIME,
-	FREEZE,
-	WEAPON,
-	WEAPON_SWORD,
-	WEAPON_GUN,
-	KILL,
- 	COUNTER,
- 	AIRTIME,
- 	AIREXECUTION,
- 	COMBO,
-	TUTORIAL,
-	SURVIVAL,
-	LIMIT
-};
-
 public class MissionBar : MonoBehaviour {
     private float        interpolator;
     private Vector3      dashVector;

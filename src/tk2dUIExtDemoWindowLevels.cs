@@ -1,0 +1,1 @@
+public class tk2dUIExtDemoWindowLevels : tk2dUIExtNavigationElement { public const string NavigationArgKeyPage = "page"; }

@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>A game started through the host, with its own settings file and captured output.</summary>
+public sealed class Game
+{
+    public readonly List<string> Log = new List<string>();
+    public readonly string Prefs;
+    public GameHost Host;
+
+    public Game(string prefs = null, Action<string> seed = null)
+    {
+        Prefs = prefs ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
+        Engine.Output = Log.Add;
+        seed?.Invoke(Prefs);
+        Debug.Errors.Clear();
+        Host = new GameHost(Prefs);
+    }
+
+    /// <summary>Runs commands, one a line.</summary>
+    public Game Do(string commands)
+    {
+        foreach (var line in commands.Split('\n')) Host.Run(line);
+        return this;
+    }
+
+    public string Screen => Host.Screen();
+    public List<string> Errors => Debug.Errors.ToList();
+    public T Find<T>(string path) where T : Component => GameObject.Find(path)?.GetComponent<T>();
+
+    /// <summary>Writes settings before the game starts, as an earlier run would have.</summary>
+    public static Action<string> Saved(params (string key, object value)[] values) => path =>
+    {
+        PlayerPrefs.Path = path; PlayerPrefs.Reload();
+        foreach (var (k, v) in values)
+            if (v is int i) PlayerPrefs.SetInt(k, i); else PlayerPrefs.SetString(k, v.ToString());
+    };
+
+    /// <summary>From a fresh start to the chosen stage's menu.</summary>
+    public static Game AtMenu(string stage = "0", params (string key, object value)[] values)
+    {
+        var list = values.ToList();
+        list.Add(("StageProgress", stage));
+        return new Game(seed: Saved(list.ToArray())).Do("wait 16");
+    }
+}
