@@ -106,7 +106,7 @@ public class GameHost
             foreach (var an in g.GetComponents<tk2dSpriteAnimator>())
             {
                 var p = g.transform.position;
-                var where = cam ? cam.WorldToScreenPoint(p) : p;
+                var where = cam && g.transform.root.name != "UICam" ? cam.WorldToScreenPoint(p) : new Vector3(float.NaN, float.NaN);
                 o.Add(string.Format(CultureInfo.InvariantCulture, "Sprite {0} at ({1:0.0}, {2:0.0}) screen ({3:0}, {4:0}): {5}{6}", Path(g), p.x, p.y, where.x, where.y,
                     an.CurrentClip?.name ?? "-", an.Playing ? "" : " (stopped)"));
             }

@@ -160,7 +160,7 @@ public static class Scenes
     {
         var go = EnemyBody("ChargeEnemy");
         var e = go.AddComponent<ChargeEnemy>();
-        e.attackRange = 5; e.maxDecisionTime = 2f; e.attackDamageWaitTime = 0.6f; e.attackRadius = 1.5f; e.attackPower = 10;
+        e.attackRange = 8; e.maxDecisionTime = 2f; e.attackDamageWaitTime = 0.6f; e.attackRadius = 1.5f; e.attackPower = 10;
         e.health = 40; e.speed = 0.3f; e.attackFX = Fx("HitFX"); e.soundFX = "boom2"; e.specialHitFX = "boom3";
         return go;
     }
@@ -290,7 +290,7 @@ public static class Scenes
         bg.BG.Collection.spriteNames = new List<string> { "Skyline", "Forest", "Temple", "Harbour" };
 
         var ground = Obj("Ground", null, ending);
-        Box<BoxCollider>(ground, new Vector3(0, 31.5f, 10), new Vector3(1000, 1, 1), true);
+        Box<BoxCollider>(ground, new Vector3(0, 31.6f, 10), new Vector3(1000, 1.2f, 1), true);
         var left = Obj("LeftBoundary", ground.transform, true, -60, 35, 10);
         Box<BoxCollider>(left, Vector3.zero, new Vector3(1, 20, 1), true);
         var right = Obj("RightBoundary", ground.transform, true, 60, 35, 10);
@@ -332,7 +332,7 @@ public static class Scenes
         gd.hintText = Text("HintText", uiCam.transform, "", false);
 
         // Player
-        var guy = Obj("GuyMan", null, ending, 0, 40, 0);
+        var guy = Obj("GuyMan", null, ending, 0, 48, 0);
         var anim = Animated(guy);
         guy.AddComponent<Renderer>();
         Box<BoxCollider>(guy, new Vector3(-0.5f, 1.45f, 0), new Vector3(0.8f, 2.9f, 22));

@@ -60,7 +60,7 @@ public class AIDirector : MonoBehaviour
     {
         airEnemiesKilled++;
 
-        SimpleAchievement.Instance.updateAchievement("ACHIEVEMENT_ID_AIR_ENEMIES", airEnemiesKilled);
+        SimpleAchievement.Instance.updateAchievement("ACHIEVEMENT_ID_05", airEnemiesKilled);
     }
 
     public void UpdateEnemyWave()

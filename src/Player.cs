@@ -207,7 +207,7 @@ public class Player : MonoBehaviour {
 			
 			airTime += Time.deltaTime;
 			if(!TutorialManager.Instance) {
-				SimpleAchievement.Instance.updateAchievement("ACHIEVEMENT_ID_PLACEHOLDER", (int)airTime);
+				SimpleAchievement.Instance.updateAchievement("ACHIEVEMENT_ID_06", (int)airTime);
 				MissionManager.Instance.UpdateAirTime((int)airTime);
 			}
 			

@@ -145,10 +145,10 @@ public class ScoreManager : MonoBehaviour {
 			
 		if(SimpleAchievement.Instance)
 		{
-			SimpleAchievement.Instance.updateAchievement("ACHIEVEMENT_ID_COMBO_1", comboMeter);
-			SimpleAchievement.Instance.updateAchievement("ACHIEVEMENT_ID_COMBO_2", comboMeter);
-			SimpleAchievement.Instance.updateAchievement("ACHIEVEMENT_ID_COMBO_3", comboMeter);
-			SimpleAchievement.Instance.updateAchievement("ACHIEVEMENT_ID_COMBO_4", comboMeter);
+			SimpleAchievement.Instance.updateAchievement("ACHIEVEMENT_ID_01", comboMeter);
+			SimpleAchievement.Instance.updateAchievement("ACHIEVEMENT_ID_02", comboMeter);
+			SimpleAchievement.Instance.updateAchievement("ACHIEVEMENT_ID_03", comboMeter);
+			SimpleAchievement.Instance.updateAchievement("ACHIEVEMENT_ID_04", comboMeter);
 		}
 	}
 	

@@ -33,6 +33,24 @@ public sealed class Game
     public List<string> Errors => Debug.Errors.ToList();
     public T Find<T>(string path) where T : Component => GameObject.Find(path)?.GetComponent<T>();
 
+    /// <summary>Fights as a player would: dashes toward the nearest enemy and taps toward it,
+    /// until the director counts that many defeated enemies or the time runs out.</summary>
+    public Game Fight(int defeated, float seconds = 60f, string extra = null)
+    {
+        for (float t = 0; t < seconds && AIDirector.Instance && AIDirector.Instance.enemiesDefeated < defeated; t += 0.2f)
+        {
+            var me = Player.Instance.transform.position.x;
+            var enemies = AIDirector.Instance.enemySpawner.GetComponentsInChildren<Collider>().Where(c => c.tag == "Enemy").ToList();
+            if (enemies.Count == 0) { Do("wait 0.2"); continue; }
+            var dx = enemies.Select(e => e.transform.position.x - me).OrderBy(System.Math.Abs).First();
+            if (System.Math.Abs(dx) > 3.5f) Do(dx < 0 ? "swipe 640 300 400 300" : "swipe 640 300 880 300");
+            else if (extra != null && t % 2 < 0.2f) Do(extra);
+            else Do(dx < 0 ? "tap 300 300" : "tap 1000 300");
+            Do("wait 0.1");
+        }
+        return this;
+    }
+
     /// <summary>Writes settings before the game starts, as an earlier run would have.</summary>
     public static Action<string> Saved(params (string key, object value)[] values) => path =>
     {
