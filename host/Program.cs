@@ -72,7 +72,7 @@ public class GameHost
             case "click":
                 var target = GameObject.Find(a[1]);
                 if (target == null) { Engine.Output("No active object at " + a[1]); break; }
-                if (a.Length > 3) target.SendMessage(a[2], a[3]); else target.SendMessage(a[2]);
+                if (a.Length > 3) target.SendMessage(a[2], int.TryParse(a[3], out var n) ? n : (object)a[3]); else target.SendMessage(a[2]);
                 Frames(1);
                 break;
             case "pause": Engine.Broadcast("OnApplicationPause"); Frames(1); break;

@@ -160,7 +160,7 @@ public static class Scenes
     {
         var go = EnemyBody("ChargeEnemy");
         var e = go.AddComponent<ChargeEnemy>();
-        e.attackRange = 8; e.maxDecisionTime = 2f; e.attackDamageWaitTime = 0.6f; e.attackRadius = 1.5f; e.attackPower = 10;
+        e.maxRollDistance = 15; e.attackRange = 8; e.maxDecisionTime = 2f; e.attackDamageWaitTime = 0.6f; e.attackRadius = 1.5f; e.attackPower = 10;
         e.health = 40; e.speed = 0.3f; e.attackFX = Fx("HitFX"); e.soundFX = "boom2"; e.specialHitFX = "boom3";
         return go;
     }
@@ -180,7 +180,7 @@ public static class Scenes
     {
         var go = EnemyBody("RangeEnemy");
         var e = go.AddComponent<RangeEnemy>();
-        e.attackRange = 10; e.maxDecisionTime = 2f; e.attackDamageWaitTime = 0.5f; e.attackRadius = 1f; e.health = 30; e.attackPower = 10;
+        e.maxRollDistance = 15; e.attackRange = 10; e.maxDecisionTime = 2f; e.attackDamageWaitTime = 0.5f; e.attackRadius = 1f; e.health = 30; e.attackPower = 10;
         e.soundFX = "boom2"; e.preprojectileFX = Fx("PreProjectileFX");
         e.projectile = Shot(go); e.projectileLaunch = go.transform;
         return go;
@@ -191,7 +191,7 @@ public static class Scenes
         var go = EnemyBody(name);
         if (name == "Hado") go.AddComponent<Hado>();
         var e = go.AddComponent<RollEnemy>();
-        e.statusEffect = freezing; e.attackRange = 3; e.maxDecisionTime = 2f; e.attackDamageWaitTime = 0.5f; e.attackRadius = 1.5f;
+        e.statusEffect = freezing; e.maxRollDistance = 15; e.attackRange = 3; e.maxDecisionTime = 2f; e.attackDamageWaitTime = 0.5f; e.attackRadius = 1.5f;
         e.health = 40; e.attackPower = 10; e.attackFX = Fx("HitFX"); e.soundFX = "boom2"; e.specialHitFX = "boom3"; e.orb = Orb();
         return go;
     }
@@ -203,7 +203,7 @@ public static class Scenes
         var c = go.AddComponent<BossEnemyCharged>();
         var r = go.AddComponent<BossEnemyRanged>();
         boss.chargeAI = c; boss.rangeAI = r; boss.weatherFX = Fx("WeatherFX");
-        c.attackRange = 8; c.maxDecisionTime = 2.5f; c.attackDamageWaitTime = 0.6f; c.attackRadius = 2f; c.levelOneHealth = 200; c.levelTwoHealth = 100;
+        c.maxRollDistance = r.maxRollDistance = 15; c.attackRange = 8; c.maxDecisionTime = 2.5f; c.attackDamageWaitTime = 0.6f; c.attackRadius = 2f; c.levelOneHealth = 200; c.levelTwoHealth = 100;
         c.health = 300; c.speed = 0.4f; c.attackPower = 15; c.attackFX = Fx("HitFX"); c.soundFX = "boom2"; c.firstAttack = "Attack1"; c.secondAttack = "Attack2";
         c.bossEnemyBoss = boss; c.specialHitFX = "boom3"; c.spawnSFX = "thunder"; c.disappearSFX = "vacuum"; c.sneakSFX = "sword3"; c.chargeSFX = "grunt4"; c.deathSFX = "boom4";
         r.attackRange = 12; r.meleeAttackRange = 3; r.maxDecisionTime = 2f; r.attackDamageWaitTime = 0.5f; r.attackRadius = 2f; r.attackPower = 10; r.health = 200;
@@ -217,7 +217,7 @@ public static class Scenes
     {
         var go = EnemyBody("BossEnemy");
         var b = go.AddComponent<BossEnemy>();
-        b.player = player; b.attackRange = 6; b.maxDecisionTime = 3f; b.attackDamageWaitTime = 0.6f; b.attackRadius = 2f;
+        b.player = player; b.maxRollDistance = 15; b.attackRange = 6; b.maxDecisionTime = 3f; b.attackDamageWaitTime = 0.6f; b.attackRadius = 2f;
         b.levelOneHealth = 200; b.levelTwoHealth = 100; b.health = 300; b.speed = 2f;
         return go;
     }
@@ -422,7 +422,19 @@ public static class Scenes
         demo.AddComponent<tk2dDemoButtonController>();
         demo.AddComponent<tk2dDemoReloadController>();
 
-        foreach (var name in new[] { "WindowLevels", "WindowGame", "WindowPaused", "WindowCompleted", "WindowStore", "WindowMissions" })
+        var levels = Window("WindowLevels", nav.transform).AddComponent<tk2dUIExtDemoWindowLevels>();
+        levels.levelTexts = new List<tk2dTextMesh>(); levels.starTexts = new List<tk2dTextMesh>();
+        for (int i = 1; i <= 10; i++)
+        {
+            levels.levelTexts.Add(Text("Level" + i, levels.transform, ""));
+            levels.starTexts.Add(Text("Stars", levels.levelTexts[i - 1].transform, "0"));
+        }
+        Window("WindowGame", nav.transform).AddComponent<tk2dUIExtNavigationElement>();
+        Text("Title", Window("WindowPaused", nav.transform).AddComponent<tk2dUIExtDemoWindowPaused>().transform, "PAUSED");
+        var done = Window("WindowCompleted", nav.transform).AddComponent<tk2dUIExtDemoWindowCompleted>();
+        done.scoreText = Text("Score", done.transform, "0");
+        done.starsText = Text("Stars", done.transform, "0");
+        foreach (var name in new[] { "WindowStore", "WindowMissions" })
             Window(name, nav.transform).AddComponent<tk2dUIExtNavigationElement>();
         var reset = Window("ResetDialog", nav.transform).AddComponent<ResetDialog>();
         reset.fader = Obj("Fader", reset.transform).AddComponent<tk2dSprite>();
