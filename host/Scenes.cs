@@ -434,8 +434,14 @@ public static class Scenes
         var done = Window("WindowCompleted", nav.transform).AddComponent<tk2dUIExtDemoWindowCompleted>();
         done.scoreText = Text("Score", done.transform, "0");
         done.starsText = Text("Stars", done.transform, "0");
-        foreach (var name in new[] { "WindowStore", "WindowMissions" })
-            Window(name, nav.transform).AddComponent<tk2dUIExtNavigationElement>();
+        var store = Window("WindowStore", nav.transform).AddComponent<tk2dUIExtDemoWindowStore>();
+        store.pointsText = Text("Points", store.transform, "0");
+        store.healthText = Text("Health", store.transform, "0/5");
+        store.swordText = Text("Sword", store.transform, "0/5");
+        store.gunText = Text("Gun", store.transform, "0/5");
+        store.specialText = Text("Special", store.transform, "0/5");
+        var missions = Window("WindowMissions", nav.transform).AddComponent<tk2dUIExtDemoWindowMissions>();
+        missions.entries = Enumerable.Range(1, 20).Select(i => Text("Level" + i, missions.transform, "")).ToList();
         var reset = Window("ResetDialog", nav.transform).AddComponent<ResetDialog>();
         reset.fader = Obj("Fader", reset.transform).AddComponent<tk2dSprite>();
     }

@@ -8,6 +8,7 @@ public class BGDirector : MonoBehaviour
     // Use this for initialization
     void Start()
     {
+        createBackground();
     }
 
     void createBackground()

@@ -72,6 +72,16 @@ public class MainMenu : MonoBehaviour
 	
 	public void ShowAchievements()
 	{
+		if(GoogleGamesBinding.GetIsSignedIn())
+		{
+			GoogleGamesBinding.DoShowAllAchievements();
+			Debug.Log("ACHIEVEMENTS!!");
+		}
+		else
+		{
+			GoogleGamesBinding.DoSignIn();
+			Debug.Log("Signing in!");
+		}
 	}
 	
 	public void loadPrevStage(){

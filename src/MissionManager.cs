@@ -87,11 +87,15 @@ public class MissionManager : MonoBehaviour
     /// truncated: 1+3+5=9.
     /// </summary>
     public int TotalEnemies(){
+        return TotalEnemies(currentMissionSelectorData);
+    }
+
+    public int TotalEnemies(MissionSelectorData selector){
 		int total = 0;
 		
 		int by = 1;
 		
-		int challengeRating = currentMissionSelectorData.enemyCount;
+		int challengeRating = selector.enemyCount;
 		
 		while (challengeRating > 0)
 		{

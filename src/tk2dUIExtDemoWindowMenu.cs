@@ -165,6 +165,13 @@ public class tk2dUIExtDemoWindowMenu : tk2dUIExtNavigationElement {
 	
 	private void UploadAllScoresToGoogle()
 	{
+		foreach(KeyValuePair<string, string> entry in GameDirector.Instance.leaderBoardIDs)
+		{
+			float hiScore = SavedData.Instance.loadHiScore(entry.Key);
+			if (hiScore > 0) {
+				GoogleGamesBinding.DoSubmitScore(entry.Value, (long)hiScore);
+			}
+		}
 	}
 	
 	

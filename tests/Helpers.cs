@@ -56,7 +56,7 @@ public sealed class Game
     {
         PlayerPrefs.Path = path; PlayerPrefs.Reload();
         foreach (var (k, v) in values)
-            if (v is int i) PlayerPrefs.SetInt(k, i); else PlayerPrefs.SetString(k, v.ToString());
+            if (v is int i) PlayerPrefs.SetInt(k, i); else if (v is float f) PlayerPrefs.SetFloat(k, f); else PlayerPrefs.SetString(k, v.ToString());
     };
 
     /// <summary>From a fresh start to the chosen stage's menu.</summary>
