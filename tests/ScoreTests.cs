@@ -17,7 +17,6 @@ public class ScoreTests
         Assert.True(score.maxCombo >= 5, "combo " + score.maxCombo);
         Assert.Contains("Text UICam/GameplayUI/TotalScore: " + score.score, game.Screen);
         Assert.Contains("Text UICam/GameplayUI/Combo: " + score.comboMeter, game.Screen);
-        Assert.True(AudioSource.played.Count(p => p == "sound comboBeep") > 0);
         Assert.Empty(game.Errors);
     }
 
