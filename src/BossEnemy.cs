@@ -25,6 +25,8 @@ public class BossEnemy : MonoBehaviour {
 
     public int levelOneHealth, levelTwoHealth, health;
     public float speed;
+    public int attackPower;
+    public GameObject attackFX;
 
     private Vector3 dirVector, targetVector;
     private bool sneakAttacking, attackSequence, deciding, dying;
@@ -108,7 +110,7 @@ public class BossEnemy : MonoBehaviour {
                 }
                 letsRoll = false;
                 if (playerRect.Contains(player.transform.position + shiftVector) || playerRect.Contains(player.transform.position - shiftVector)) { 
-                    player.SendMessage("OnDamage", transform.position, SendMessageOptions.DontRequireReceiver);
+                    player.SendMessage("OnDamage", new HitEvent((int)(attackPower * GameDirector.Instance.currentDifficulty), transform.position, attackFX, false, "MELEE"), SendMessageOptions.DontRequireReceiver);
                 }
             }
         }

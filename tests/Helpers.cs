@@ -33,6 +33,29 @@ public sealed class Game
     public List<string> Errors => Debug.Errors.ToList();
     public T Find<T>(string path) where T : Component => GameObject.Find(path)?.GetComponent<T>();
 
+    /// <summary>From the menu: Play, the slot (on the given page), then taps through the story and
+    /// the mission bars until play begins.</summary>
+    public Game Play(int slot = 1, int page = 1)
+    {
+        Do("click UICam/Windows/WindowMenu OnPlayClick");
+        for (int p = 1; p < page; p++) Do("click UICam/Windows/WindowLevels OnNextPageClick");
+        Do("click UICam/Windows/WindowLevels OnLevelClick " + slot + "\nwait 2.5");
+        for (int i = 0; i < 80 && !GameDirector.Instance.inPlay; i++) Do("tap 900 300\nwait 0.3");
+        return this;
+    }
+
+    /// <summary>Runs a command, then frames one by one, noting each new value the probe shows.</summary>
+    public System.Collections.Generic.List<string> Watch(System.Func<string> probe, string command, int frames)
+    {
+        var seen = new System.Collections.Generic.List<string>();
+        void Note() { var v = probe(); if (seen.Count == 0 || seen[seen.Count - 1] != v) seen.Add(v); }
+        Do(command); Note();
+        for (int i = 0; i < frames; i++) { Host.Frames(1); Note(); }
+        return seen;
+    }
+
+    public static string Clip(tk2dSpriteAnimator a) => a.Playing ? a.CurrentClip.name : "-";
+
     /// <summary>Fights as a player would: dashes toward the nearest enemy and taps toward it,
     /// until the director counts that many defeated enemies or the time runs out.</summary>
     public Game Fight(int defeated, float seconds = 60f, string extra = null)

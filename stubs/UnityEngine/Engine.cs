@@ -81,7 +81,7 @@ namespace UnityEngine
             roots.Clear(); behaviours.Clear(); coroutines.Clear(); destroys.Clear();
             sceneBuilders.Clear(); sceneOrder.Clear(); prefabs.Clear(); Physics.Reset();
             pendingScene = null; SceneName = null; QuitRequested = false; Frame = 0;
-            Time.Reset(); Input.Reset(); AudioSource.played.Clear(); Application.targetFrameRate = -1; Random.seed = 1;
+            Time.Reset(); Input.Reset(); AudioSource.played.Clear(); Application.openedURLs.Clear(); Application.targetFrameRate = -1; Random.seed = 1;
         }
 
         public static void Step()
