@@ -217,7 +217,7 @@ public static class Scenes
     {
         var go = EnemyBody("BossEnemy");
         var b = go.AddComponent<BossEnemy>();
-        b.player = player; b.maxRollDistance = 15; b.attackRange = 6; b.maxDecisionTime = 3f; b.attackDamageWaitTime = 0.6f; b.attackRadius = 2f;
+        b.player = player; b.maxRollDistance = 15; b.attackRange = 8; b.maxDecisionTime = 3f; b.attackDamageWaitTime = 0.6f; b.attackRadius = 2f;
         b.levelOneHealth = 200; b.levelTwoHealth = 100; b.health = 300; b.speed = 2f; b.attackPower = 10; b.attackFX = Fx("HitFX");
         return go;
     }

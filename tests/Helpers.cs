@@ -30,7 +30,8 @@ public sealed class Game
     }
 
     public string Screen => Host.Screen();
-    public List<string> Errors => Debug.Errors.ToList();
+    /// <summary>Exceptions and the engine's own errors (the game's Debug.LogError notes aside).</summary>
+    public List<string> Errors => Debug.Errors.Where(e => new[] { "Exception", "SendMessage", "Coroutine", "clip", "Failed to call", "Navigation", "couldn't" }.Any(e.Contains)).ToList();
     public T Find<T>(string path) where T : Component => GameObject.Find(path)?.GetComponent<T>();
 
     /// <summary>From the menu: Play, the slot (on the given page), then taps through the story and

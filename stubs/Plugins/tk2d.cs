@@ -79,7 +79,8 @@ public class tk2dSpriteAnimator : MonoBehaviour
     public void Resume() { paused = false; }
     public void Stop() { playing = false; }
 
-    void Update()
+    /// <summary>Advances after the frame's Update, so scripts see a clip's end before the next Update.</summary>
+    void LateUpdate()
     {
         if (!playing || paused || current == null) return;
         frame += Time.deltaTime * ClipFps;

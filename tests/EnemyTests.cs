@@ -1,0 +1,73 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Job 9: each enemy kind attacks; counters send a shot back; freezing; the boss's two forms.</summary>
+public class EnemyTests
+{
+    static readonly string[] Prefix = { "tutorial", "rain", "fire", "ice", "lightning" };
+
+    /// <summary>A level of a stage, the level before it saved so that it is open.</summary>
+    static Game Level(int stage, int level, params (string, object)[] more)
+    {
+        var saves = more.ToList();
+        if (level > 1) saves.Add((Prefix[stage] + "_" + (level - 1) + "_Normal", "1"));
+        return Game.AtMenu(stage.ToString(), saves.ToArray()).Play((level - 1) % 10 + 1, (level - 1) / 10 + 1);
+    }
+
+    static T[] Enemies<T>() where T : Component => AIDirector.Instance.enemySpawner.GetComponentsInChildren<T>();
+
+    [Theory]
+    [InlineData(1, 1, "ChargeEnemy(Clone)")]
+    [InlineData(1, 2, "RangeEnemy(Clone)")]
+    [InlineData(2, 1, "RollEnemy(Clone)")]
+    [InlineData(2, 20, "Hado(Clone)")]
+    [InlineData(1, 20, "BossEnemyBoss(Clone)")]
+    [InlineData(4, 20, "BossEnemy(Clone)")]
+    public void EachEnemyKindComesAndHurtsThePlayer(int stage, int level, string enemy)
+    {
+        var game = Level(stage, level);
+        for (int i = 0; i < 60 && Player.Instance.health == 100; i++) game.Do("wait 0.5");
+        Assert.Contains(Enemies<Collider>(), c => c.name == enemy);
+        Assert.True(Player.Instance.health < 100);
+        Assert.False(Player.Instance.untouched);
+        Assert.Empty(game.Errors);
+    }
+
+    [Fact]
+    public void AShotCounteredInTimeFliesBackAndHurtsItsSender()
+    {
+        var game = Level(1, 2);
+        var shooter = () => Enemies<RangeEnemy>().FirstOrDefault();
+        for (int i = 0; i < 600 && (shooter() == null || shooter().health == 30); i++)
+        {
+            var me = Player.Instance.transform.position.x;
+            bool close = Engine.AllSceneObjects().Any(g => g.activeInHierarchy && g.GetComponent<Projectile>() != null && System.Math.Abs(g.transform.position.x - me) < 6);
+            game.Do(close && !Player.Instance.countered ? "swipe 640 500 640 300" : "frames 1");
+        }
+        Assert.True(shooter().health < 30);
+        Assert.True(Player.Instance.numCounters >= 1);
+        Assert.Equal(100, Player.Instance.health);
+    }
+
+    [Fact]
+    public void TheFreezingRollerFreezesThePlayer()
+    {
+        var game = Level(3, 1);
+        var states = game.Watch(() => Player.Instance.statusFX.IsPlaying("Freeze") ? "frozen" : "free", "frames 1", 900);
+        Assert.Contains("frozen", states);
+        Assert.Contains(Enemies<RollEnemy>(), r => r.statusEffect);
+    }
+
+    [Fact]
+    public void TheBossSwitchesFromChargingToRangedAndBack()
+    {
+        var game = Level(1, 20);
+        BossEnemyBoss Boss() => Enemies<BossEnemyBoss>().FirstOrDefault();
+        for (int i = 0; i < 200 && (Boss() == null || !Boss().rangeAI.enabled); i++) { Player.Instance.setHealth(100); game.Fight(99, 0.5f); }
+        Assert.True(Boss().rangeAI.enabled);
+        Assert.False(Boss().chargeAI.enabled);
+        for (int i = 0; i < 300 && Boss() && !Boss().chargeAI.enabled; i++) { Player.Instance.setHealth(100); game.Fight(99, 0.5f); }
+        Assert.True(Boss() == null || Boss().chargeAI.enabled);
+    }
+}
