@@ -40,7 +40,13 @@ public sealed class Game
     {
         Do("click UICam/Windows/WindowMenu OnPlayClick");
         for (int p = 1; p < page; p++) Do("click UICam/Windows/WindowLevels OnNextPageClick");
-        Do("click UICam/Windows/WindowLevels OnLevelClick " + slot + "\nwait 2.5");
+        Do("click UICam/Windows/WindowLevels OnLevelClick " + slot);
+        return UntilPlay();
+    }
+
+    public Game UntilPlay()
+    {
+        Do("wait 2.5");
         for (int i = 0; i < 80 && !GameDirector.Instance.inPlay; i++) Do("tap 900 300\nwait 0.3");
         return this;
     }
@@ -59,10 +65,11 @@ public sealed class Game
 
     /// <summary>Fights as a player would: dashes toward the nearest enemy and taps toward it,
     /// until the director counts that many defeated enemies or the time runs out.</summary>
-    public Game Fight(int defeated, float seconds = 60f, string extra = null)
+    public Game Fight(int defeated, float seconds = 60f, string extra = null, bool heal = false)
     {
         for (float t = 0; t < seconds && AIDirector.Instance && AIDirector.Instance.enemiesDefeated < defeated; t += 0.2f)
         {
+            if (heal) Player.Instance.setHealth(100);
             var me = Player.Instance.transform.position.x;
             var enemies = AIDirector.Instance.enemySpawner.GetComponentsInChildren<Collider>().Where(c => c.tag == "Enemy").ToList();
             if (enemies.Count == 0) { Do("wait 0.2"); continue; }

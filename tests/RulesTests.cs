@@ -16,7 +16,7 @@ public class RulesTests
         {
             go = new GameObject("World");
             go.AddComponent<SavedData>();
-            go.AddComponent<SoundManager>();
+            go.AddComponent<SoundManager>().tracks = new List<string> { "Track1" };
             go.AddComponent<GameDataManager>();
             go.AddComponent<GameDirector>();
             go.AddComponent<MissionManager>();
@@ -126,18 +126,18 @@ public class RulesTests
     }
 
     [Fact]
-    public void AnAchievementIsReturnedOnlyOnce()
+    public void TheDirectorsAchievementPropertiesUnlockAnAchievementOnce()
     {
         var go = World();
-        var ach = go.AddComponent<Achievements>();
+        var ach = GameDirector.Instance.ach = go.AddComponent<Achievements>();
         Engine.Step();
-        ach.defineProperty("combo10", 0, Achievements.ACTIVE_IF_GREATER_THAN, 10);
-        ach.defineProperty("air10", 0, Achievements.ACTIVE_IF_GREATER_THAN, 10);
-        ach.defineAchievement("both", new List<AchievementProperty> { new AchievementProperty("combo10", 0, ">", 10), new AchievementProperty("air10", 0, ">", 10) });
+        GameDirector.Instance.loadAchievements();
+        ach.defineAchievement("juggler", new List<AchievementProperty> { new AchievementProperty("combo10", 0, ">", 10), new AchievementProperty("air10", 0, ">", 10) });
         ach.setValue("combo10", 11);
         Assert.Empty(ach.checkAchievements());
         ach.setValue("air10", 12);
-        Assert.Single(ach.checkAchievements());
+        Assert.Equal("juggler", Assert.Single(ach.checkAchievements()).aName);
         Assert.Empty(ach.checkAchievements());
+        Assert.Equal(11, ach.getValue("combo10"));
     }
 }

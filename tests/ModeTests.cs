@@ -1,0 +1,152 @@
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Jobs 15 (orbs), 16 (tutorial), 17 (survival), 18 (ending and credits) and 22 (achievements).</summary>
+public class ModeTests
+{
+    static GameObject Orb() => Engine.AllSceneObjects().FirstOrDefault(g => g.name == "Orb(Clone)" && g.activeInHierarchy);
+
+    static string TapOn(GameObject orb)
+    {
+        var p = Player.Instance.my2DCamera.myCamera.WorldToScreenPoint(orb.transform.position);
+        return "tap " + (int)p.x + " " + (int)p.y;
+    }
+
+    [Fact]
+    public void OrbsHealBelowFullRaiseTheMultiplierAtFullAndVanish()
+    {
+        var game = Game.AtMenu("2").Play();
+        for (int i = 0; i < 60 && Player.Instance.health == 100; i++) game.Do("wait 0.5");
+        int health = Player.Instance.health;
+        Assert.True(health < 100);
+        for (int i = 0; i < 30 && Orb() == null; i++) game.Fight(AIDirector.Instance.enemiesDefeated + 1, 3);
+        game.Do(TapOn(Orb()) + "\nwait 2");
+        Assert.Equal(health + 10, Player.Instance.health);
+
+        for (int i = 0; i < 30 && Orb() == null; i++) game.Fight(AIDirector.Instance.enemiesDefeated + 1, 3);
+        Player.Instance.setHealth(100);
+        float multiplier = ScoreManager.Instance.scoreMultiplier;
+        var orb = Orb();
+        game.Do(TapOn(orb));
+        Assert.Equal(multiplier + 0.5f, ScoreManager.Instance.scoreMultiplier, 2);
+        game.Do("wait 2");
+        Assert.False(orb.activeSelf);
+
+        for (int i = 0; i < 30 && Orb() == null; i++) game.Fight(AIDirector.Instance.enemiesDefeated + 1, 3);
+        orb = Orb();
+        Assert.NotNull(orb);
+        game.Do("wait 4");
+        Assert.True(orb.activeSelf);
+        game.Do("wait 4");
+        Assert.False(orb.activeSelf);
+    }
+
+    [Fact]
+    public void TrainingStepsFromDummiesToTheCounterCompleteAndOpenTheNextStage()
+    {
+        var game = Game.AtMenu("0").Play();
+        var field = typeof(TutorialManager).GetField("enemyDeath", BindingFlags.NonPublic | BindingFlags.Instance);
+        var steps = new System.Collections.Generic.List<int>();
+        for (int i = 0; i < 400 && TutorialManager.Instance; i++)
+        {
+            var tm = TutorialManager.Instance;
+            int death = (int)field.GetValue(tm);
+            if (steps.Count == 0 || steps[^1] != death) steps.Add(death);
+            var me = Player.Instance.transform.position.x;
+            var dummies = tm.GetComponentsInChildren<TutorialObject>().Where(d => d.myAnim.CurrentClip == null || d.myAnim.CurrentClip.name.StartsWith("Dummy")).ToList();
+            string cmd = "wait 0.1";
+            if (death == 2 && !tm.weaponSwitched) cmd = "two 400 300 900 300";
+            else if (death == 4 && dummies.Count == 0) cmd = "swipe 640 300 900 300";
+            else if (death == 4) cmd = Player.Instance.onGround ? "swipe 640 300 640 500" : "tap 1000 300";
+            else if (death == 5) cmd = "hold 900 300 1";
+            else if (death == 6) cmd = Time.timeScale < 1 ? "swipe 640 500 640 300" : "frames 1";
+            else if (dummies.Count > 0) cmd = dummies.Select(d => d.transform.position.x - me).OrderBy(System.Math.Abs).First() < 0 ? "tap 300 300" : "tap 1000 300";
+            game.Do(cmd + "\nwait 0.1");
+        }
+        Assert.Equal(new[] { 0, 1, 2, 3, 4, 5, 6 }, steps);
+        Assert.Contains("Log: PASS", game.Log);
+        game.Do("wait 3");
+        Assert.Contains("Scene: 1_Rain_Stage", game.Screen);
+        Assert.Contains("1_Rain_Stage", GameDirector.Instance.unlockedStages);
+        Assert.Equal("1", SavedData.Instance.loadStage());
+        Assert.NotNull(SavedData.Instance.loadLevel("tutorial_1_Normal"));
+        Assert.Empty(game.Errors);
+    }
+
+    [Fact]
+    public void SurvivalSendsWavesRotatesBossesAndEndsWithItsStarsSaved()
+    {
+        GoogleGamesBinding.Reset();
+        var game = Game.AtMenu("5").Play();
+        var spawner = AIDirector.Instance.enemySpawner;
+        var firstBoss = spawner.bossEnemy;
+        int Count() => spawner.GetComponentsInChildren<Collider>().Length;
+        for (int t = 0; t < 19; t++) { Player.Instance.setHealth(100); game.Do("wait 1"); }
+        int before = Count();
+        for (int t = 0; t < 3; t++) { Player.Instance.setHealth(100); game.Do("wait 1"); }
+        Assert.Equal(before + 2, Count());
+        for (int t = 0; t < 45; t++) { Player.Instance.setHealth(100); game.Do("wait 1"); }
+        Assert.NotSame(firstBoss, spawner.bossEnemy);
+        Assert.Contains(game.Log, l => l == "Log: SWITCHED");
+        for (int t = 0; t < 140; t++) { Player.Instance.setHealth(100); game.Do("wait 1"); }
+        Assert.Contains("ACHIEVEMENT_ID_07", GoogleGamesBinding.Achievements);
+
+        ScoreManager.Instance.score = 3500;
+        for (int i = 0; i < 120 && !Player.Instance.iDied; i++) game.Do("wait 0.5");
+        game.Do("wait 12");
+        Assert.Contains("Window: WindowCompleted", game.Screen);
+        Assert.Contains("Text UICam/Windows/WindowCompleted/Stars: 2", game.Screen);
+        var saved = SavedData.Instance.loadLevel("survival_1_Normal");
+        Assert.Equal(2, saved.stars);
+        Assert.Equal(ScoreManager.Instance.score, saved.score);
+        Assert.Equal(2, SavedData.Instance.GetTotalStars());
+    }
+
+    [Fact]
+    public void FinishingTheLastStoryStagePlaysTheEndingCreditsThenSurvival()
+    {
+        var saves = Enumerable.Range(2, 14).Select(i => ("lightning_" + i + "_Normal", (object)"1")).ToList();
+        saves.Add(("stageUnlocks", "0_Tutorial_Stage\n1_Rain_Stage\n2_Fire_Stage\n3_Ice_Stage\n4_Lightning_Stage"));
+        var game = Game.AtMenu("4", saves.ToArray()).Play().Fight(3, 120);
+        for (int i = 0; i < 30 && Engine.SceneName != "6_End"; i++) game.Do("wait 1");
+        Assert.Contains("5_Survival_Stage", GameDirector.Instance.unlockedStages);
+        Assert.Equal("5", SavedData.Instance.loadStage());
+        game.Do("wait 8");
+        Assert.Contains("Vortex(Clone)", string.Join(",", Engine.AllSceneObjects().Select(g => g.name)));
+        for (int i = 0; i < 30 && Engine.SceneName != "Credits"; i++) game.Do("wait 1");
+        game.Do("wait 2");
+        Assert.Contains("Text Title/Line: A SWIPE AND TAP ACTION GAME", game.Screen);
+        game.Do("wait 60");
+        Assert.Contains("Scene: 5_Survival_Stage", game.Screen);
+
+        game = new Game(game.Prefs).Do("wait 16\nclick UICam/Windows/WindowMenu OnCreditsClick\nwait 3");
+        Assert.Contains("Scene: Credits", game.Screen);
+        game.Do("tap 600 300\nwait 1");
+        Assert.Contains("Scene: 5_Survival_Stage", game.Screen);
+    }
+
+    [Fact]
+    public void AirKillsAndHardBossesAreCountedSavedAndLoaded()
+    {
+        var saves = Enumerable.Range(2, 19).Select(i => ("rain_" + i + "_Hard", (object)"1")).ToList();
+        saves.Add(("Difficulty", "Hard"));
+        var game = Game.AtMenu("1", saves.ToArray()).Play();
+        for (int i = 0; i < 4; i++) AIDirector.Instance.updateAirEnemiesKilled();
+        Assert.DoesNotContain("ACHIEVEMENT_ID_05", GoogleGamesBinding.Achievements);
+        AIDirector.Instance.updateAirEnemiesKilled();
+        Assert.Contains("ACHIEVEMENT_ID_05", GoogleGamesBinding.Achievements);
+        SimpleAchievement.Instance.updateAchievement("ACHIEVEMENT_ID_06", 9);
+        Assert.DoesNotContain("ACHIEVEMENT_ID_06", GoogleGamesBinding.Achievements);
+        SimpleAchievement.Instance.updateAchievement("ACHIEVEMENT_ID_06", 10);
+        Assert.Contains("ACHIEVEMENT_ID_06", GoogleGamesBinding.Achievements);
+
+        game.Fight(MissionManager.Instance.TotalEnemies(), 120, heal: true).Do("wait 2");
+        Assert.Equal(new[] { "1_Rain_Stage_Hard" }, SimpleAchievement.Instance.hardBosses);
+        new Game(game.Prefs).Do("wait 16");
+        Assert.Equal(new[] { "1_Rain_Stage_Hard" }, SimpleAchievement.Instance.hardBosses);
+        Assert.Empty(SimpleAchievement.Instance.crazyBosses);
+    }
+}
