@@ -102,7 +102,9 @@ public class GameHost
             foreach (var b in g.GetComponents<tk2dUIProgressBar>()) o.Add("Bar " + Path(g) + ": " + b.Value.ToString("0.00", CultureInfo.InvariantCulture));
             foreach (var b in g.GetComponents<tk2dUIToggleButton>()) o.Add("Toggle " + Path(g) + ": " + (b.IsOn ? "on" : "off"));
             foreach (var b in g.GetComponents<tk2dUIMultiStateToggleButton>()) o.Add("Toggle " + Path(g) + ": " + (b.Index < b.states.Count ? b.states[b.Index] : b.Index.ToString()));
-            foreach (var s in g.GetComponents<tk2dBaseSprite>()) if (s.spriteName != "" && g.GetComponent<tk2dSpriteAnimator>() == null) o.Add("Sprite " + Path(g) + ": " + s.spriteName);
+            foreach (var s in g.GetComponents<tk2dBaseSprite>())
+                if (s.spriteName != "" && g.GetComponent<tk2dSpriteAnimator>() == null)
+                    o.Add("Sprite " + Path(g) + ": " + s.spriteName + (g.transform.eulerAngles == Vector3.zero ? "" : " turned " + g.transform.eulerAngles));
             foreach (var an in g.GetComponents<tk2dSpriteAnimator>())
             {
                 var p = g.transform.position;

@@ -419,6 +419,7 @@ public static class Scenes
             c.textTip = Text("Tip", c.transform, "LOCKED", false).gameObject;
         }
         var demo = Obj("DemoButton", menuGo.transform);
+        demo.AddComponent<tk2dSprite>().spriteName = "DemoButton";
         demo.AddComponent<tk2dDemoButtonController>();
         demo.AddComponent<tk2dDemoReloadController>();
 

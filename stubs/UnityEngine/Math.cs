@@ -104,7 +104,7 @@ namespace UnityEngine
             set { this = Euler(value); }
         }
 
-        static float Wrap(float a) => a < 0 ? a + 360f : a;
+        static float Wrap(float a) => a < 0 ? a + 360f : a + 0f;
 
         public static Quaternion LookRotation(Vector3 forward)
         {
