@@ -18,7 +18,7 @@ public class RulesTests
             go.AddComponent<SavedData>();
             go.AddComponent<SoundManager>().tracks = new List<string> { "Track1" };
             go.AddComponent<GameDataManager>();
-            go.AddComponent<GameDirector>();
+            go.AddComponent<GameDirector>().deviceListURL = ChartboostSDK.DeviceListService.Start();
             go.AddComponent<MissionManager>();
             go.AddComponent<GameplayUI>().scoreBar = go.AddComponent<ScoreBar>();
         });
