@@ -72,16 +72,11 @@ public class MainMenu : MonoBehaviour
 	
 	public void ShowAchievements()
 	{
+		// As the sign-in menu does: shown when signed in, otherwise a sign-in is asked for.
 		if(GoogleGamesBinding.GetIsSignedIn())
-		{
 			GoogleGamesBinding.DoShowAllAchievements();
-			Debug.Log("ACHIEVEMENTS!!");
-		}
 		else
-		{
 			GoogleGamesBinding.DoSignIn();
-			Debug.Log("Signing in!");
-		}
 	}
 	
 	public void loadPrevStage(){
