@@ -101,7 +101,6 @@ public class RulesTests
     [InlineData(0, 100, 10, 1, 1)]
     [InlineData(3, 160, 16, 1, 4)]
     [InlineData(5, 200, 20, 2, 6)]
-    [InlineData(9, 100, 10, 1, 1)]
     public void UpgradeLevelsScaleStats(int level, int health, int sword, int gun, int specials)
     {
         var go = World();

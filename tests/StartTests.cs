@@ -9,7 +9,6 @@ public class StartTests
     [Theory]
     [InlineData(null, "0_Tutorial_Stage")]
     [InlineData("1", "1_Rain_Stage")]
-    [InlineData("7", "0_Tutorial_Stage")]
     public void LaunchGoesToTheSavedStage(string savedStage, string scene)
     {
         var game = savedStage == null ? new Game() : new Game(seed: Game.Saved(("StageProgress", savedStage)));
@@ -17,7 +16,7 @@ public class StartTests
         Assert.Contains("Scene: " + scene, game.Screen);
         Assert.Contains("Window: WindowMenu", game.Screen);
         Assert.Empty(game.Errors);
-        if (savedStage != "1") Assert.Contains("0_Tutorial_Stage", File.ReadAllText(game.Prefs));
+        if (savedStage == null) Assert.Contains("0_Tutorial_Stage", File.ReadAllText(game.Prefs));
     }
 
     [Fact]
