@@ -117,11 +117,10 @@ public static class Scenes
         return go;
     }
 
-    static T Box<T>(GameObject go, Vector3 center, Vector3 size, bool trigger = false) where T : Component
+    static void Box(GameObject go, Vector3 center, Vector3 size, bool trigger = false)
     {
         var b = go.AddComponent<BoxCollider>();
         b.center = center; b.size = size; b.isTrigger = trigger;
-        return go.GetComponent<T>();
     }
 
     static GameObject Blank(string name, Transform parent, bool active = true)
@@ -144,7 +143,7 @@ public static class Scenes
         var go = Engine.MakeAsset(new GameObject(name));
         go.tag = "Enemy";
         Animated(go);
-        Box<BoxCollider>(go, new Vector3(0, 1.5f, 0), new Vector3(1, 3, 1));
+        Box(go, new Vector3(0, 1.5f, 0), new Vector3(1, 3, 1));
         return go;
     }
 
@@ -290,11 +289,11 @@ public static class Scenes
         bg.BG.Collection.spriteNames = new List<string> { "Skyline", "Forest", "Temple", "Harbour" };
 
         var ground = Obj("Ground", null, ending);
-        Box<BoxCollider>(ground, new Vector3(0, 31.6f, 10), new Vector3(1000, 1.2f, 1), true);
+        Box(ground, new Vector3(0, 31.6f, 10), new Vector3(1000, 1.2f, 1), true);
         var left = Obj("LeftBoundary", ground.transform, true, -60, 35, 10);
-        Box<BoxCollider>(left, Vector3.zero, new Vector3(1, 20, 1), true);
+        Box(left, Vector3.zero, new Vector3(1, 20, 1), true);
         var right = Obj("RightBoundary", ground.transform, true, 60, 35, 10);
-        Box<BoxCollider>(right, Vector3.zero, new Vector3(1, 20, 1), true);
+        Box(right, Vector3.zero, new Vector3(1, 20, 1), true);
 
         var cam2D = Obj("Camera2D", null, true, 0, 37, -160);
         var cc = cam2D.AddComponent<CameraControl>();
@@ -335,7 +334,7 @@ public static class Scenes
         var guy = Obj("GuyMan", null, ending, 0, 48, 0);
         var anim = Animated(guy);
         guy.AddComponent<Renderer>();
-        Box<BoxCollider>(guy, new Vector3(-0.5f, 1.45f, 0), new Vector3(0.8f, 2.9f, 22));
+        Box(guy, new Vector3(-0.5f, 1.45f, 0), new Vector3(0.8f, 2.9f, 22));
         var combat = guy.AddComponent<CombatDirector>();
         combat.muzzleFlash = Obj("MuzzleFlash", guy.transform, false, 2, 2, 0);
         var shake = guy.AddComponent<CameraShake>();
