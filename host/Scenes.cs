@@ -111,9 +111,10 @@ public static class Scenes
         return a;
     }
 
-    static GameObject Fx(string name)
+    /// <summary>One prefab a name for the stage: an effect (a particle system) unless built otherwise.</summary>
+    static GameObject Fx(string name, Action<GameObject> build = null)
     {
-        if (!fx.TryGetValue(name, out var go) || go == null) fx[name] = go = Prefab(name, g => g.AddComponent<ParticleSystem>());
+        if (!fx.TryGetValue(name, out var go) || go == null) fx[name] = go = Prefab(name, build ?? (g => g.AddComponent<ParticleSystem>()));
         return go;
     }
 
@@ -147,7 +148,7 @@ public static class Scenes
         return go;
     }
 
-    static GameObject Orb() => fx.TryGetValue("Orb", out var o) && o != null ? o : fx["Orb"] = Prefab("Orb", go =>
+    static GameObject Orb() => Fx("Orb", go =>
     {
         Animated(go);
         go.AddComponent<Collectible>();
