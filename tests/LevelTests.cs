@@ -7,10 +7,6 @@ public class LevelTests
 {
     const string Windows = "UICam/Windows/";
 
-    /// <summary>Play, a slot, the story a tap a line, then the mission bars.</summary>
-    static Game StartLevel(Game game, int slot = 1) =>
-        game.Do("click " + Windows + "WindowMenu OnPlayClick\nclick " + Windows + "WindowLevels OnLevelClick " + slot + "\nwait 3\ntap 900 300\ntap 900 300\nwait 7");
-
     [Fact]
     public void ALevelChosenInTheWindowStartsWithStoryMissionsHudPlayerAndEnemies()
     {
@@ -39,7 +35,7 @@ public class LevelTests
     [Fact]
     public void FinishingALevelShowsStarsSavesAndOpensTheNextRetryAndMenu()
     {
-        var game = StartLevel(Game.AtMenu("1")).Fight(3, 90);
+        var game = Game.AtMenu("1").Play().Fight(3, 90);
         game.Do("wait 12");
         Assert.Contains("Window: WindowCompleted", game.Screen);
         var saved = SavedData.Instance.loadLevel("rain_1_Normal");
@@ -54,7 +50,7 @@ public class LevelTests
         Assert.Contains("Window: WindowGame", game.Screen);
 
 
-        game = StartLevel(new Game(game.Prefs).Do("wait 16"), 2);
+        game = new Game(game.Prefs).Do("wait 16").Play(2);
         Assert.Equal("rain_2", PersistantObj.Instance.levelName);
         game.Do("key Escape\nclick " + Windows + "WindowPaused OnRestartClick\nwait 4");
         Assert.Equal("rain_2", PersistantObj.Instance.levelName);
@@ -65,7 +61,7 @@ public class LevelTests
     [Fact]
     public void DeathShowsAHintThenTheResultAndMenuReturnsWithoutIt()
     {
-        var game = StartLevel(Game.AtMenu("1", ("Difficulty", "Crazy")));
+        var game = Game.AtMenu("1", ("Difficulty", "Crazy")).Play();
         for (int i = 0; i < 40 && !Player.Instance.iDied; i++) game.Do("wait 0.5");
         Assert.True(Player.Instance.iDied);
         game.Do("wait 5");
@@ -83,7 +79,7 @@ public class LevelTests
     [Fact]
     public void BackKeyAndAppPauseOpenThePauseWindowAndResumeGoesOn()
     {
-        var game = StartLevel(Game.AtMenu("1"));
+        var game = Game.AtMenu("1").Play();
         game.Do("key Escape");
         Assert.Contains("Window: WindowPaused", game.Screen);
         Assert.True(Player.Instance.isPaused());

@@ -8,7 +8,7 @@ public class ScoreTests
     [Fact]
     public void KillsInALevelScoreAndBuildTheCombo()
     {
-        var game = Game.AtMenu("1").Do("click UICam/MainMenu StartGame rain_1\nwait 3\ntap 900 300\ntap 900 300\nwait 7");
+        var game = Game.AtMenu("1").Play();
         Assert.True(GameDirector.Instance.inPlay);
         game.Fight(2, extra: "swipe 640 300 640 500");
         Assert.Equal(2, AIDirector.Instance.enemiesDefeated);
@@ -23,7 +23,7 @@ public class ScoreTests
     [Fact]
     public void MultiplierRaisesScoreAndADamagingHitResetsIt()
     {
-        var game = Game.AtMenu("1").Do("click UICam/MainMenu StartGame rain_1\nwait 3\ntap 900 300\ntap 900 300\nwait 7");
+        var game = Game.AtMenu("1").Play();
         var score = ScoreManager.Instance;
         score.addMultiplier(0.5f);
         game.Do("frames 1");
@@ -42,7 +42,7 @@ public class ScoreTests
     [Fact]
     public void ComboAchievementUnlocksAtTenNotBefore()
     {
-        var game = Game.AtMenu("1").Do("click UICam/MainMenu StartGame rain_1\nwait 3\ntap 900 300\ntap 900 300\nwait 7");
+        var game = Game.AtMenu("1").Play();
         for (int i = 0; i < 9; i++) ScoreManager.Instance.addNormal();
         Assert.DoesNotContain("ACHIEVEMENT_ID_01", GoogleGamesBinding.Achievements);
         ScoreManager.Instance.addNormal();
