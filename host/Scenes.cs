@@ -23,14 +23,14 @@ public static class Scenes
         new Stage { Scene = "5_Survival_Stage", Next = "", Previous = "4_Lightning_Stage", Title = "SURVIVAL", Enemy1 = Charge, Enemy2 = Range, Boss = TwoFacedBoss },
     };
 
-    static tk2dSpriteAnimation library;
+    static tk2dSpriteAnimation library, enemyLibrary;
     static Player player;
     static readonly Dictionary<string, GameObject> fx = new Dictionary<string, GameObject>();
 
     public static void Register()
     {
         library = new tk2dSpriteAnimation();
-        foreach (var clip in ("Air1 Air2 Air3 Air4 AirDashBack AirDashForward AirIdle Attack Attack1 Attack2 AttackLines Charge ChargeAttack ChargeMoving " +
+        foreach (var clip in ("Air1 Air2 Air3 Air4 AirDashBack AirDashForward AirIdle Attack Attack1:18 Attack2 AttackLines Charge ChargeAttack ChargeMoving " +
             "Counter:8 Dance:12 Death:7 DeathFinal:7 Down DownLand DownLoop DummyDeath DummyHit Dust Execution:24 Execution2:16 Freeze:18 FreezeShatter Gun1:4 GunAir1:4 " +
             "GunSwitch HandCharge HandSwipe HandTap HandTouch HandTouchDouble HandTouchLeft Hide Hit HitAir HitBack HitFly:8 HitForward HitSpecial Idle " +
             "Light1:4 Light2:4 Light3:4 Light4:4 Light5:5 OrbCollect OrbFloat Projectile ProjectileHit ProjectileHitSpecial ProjectileReturn Roll " +
@@ -43,11 +43,13 @@ public static class Scenes
                 loop = parts[0].Contains("Idle") || parts[0].Contains("Loop") || parts[0].Contains("Float")
             });
         }
+        // The enemies' idle is a one-shot: their Update decides again each time it ends.
+        enemyLibrary = new tk2dSpriteAnimation { clips = library.clips.Select(c => c.name != "Idle" ? c : new tk2dSpriteAnimationClip { name = c.name, frames = c.frames }).ToList() };
 
         Engine.RegisterScene("Startup", () => Obj("Startup").AddComponent<Startup>());
         Engine.RegisterScene("Intro", Intro);
         foreach (var s in Stages) { var stage = s; Engine.RegisterScene(stage.Scene, () => BuildStage(stage, false)); }
-        Engine.RegisterScene("6_End", () => BuildStage(new Stage { Scene = "6_End", Next = "Credits", Previous = "", Title = "", Enemy1 = Charge, Enemy2 = Charge, Boss = Charge }, true));
+        Engine.RegisterScene("6_End", () => BuildStage(new Stage { Scene = "6_End", Next = "Credits", Previous = "", Title = "" }, true));
         Engine.RegisterScene("Credits", CreditsScene);
 
         Engine.RegisterPrefab("UI/StoryPopup", Prefab("StoryPopup", go =>
@@ -103,11 +105,11 @@ public static class Scenes
         return t;
     }
 
-    static tk2dSpriteAnimator Animated(GameObject go, string sprite = "")
+    static tk2dSpriteAnimator Animated(GameObject go, string sprite = "", tk2dSpriteAnimation clips = null)
     {
         go.AddComponent<tk2dSprite>().spriteName = sprite == "" ? go.name : sprite;
         var a = go.AddComponent<tk2dSpriteAnimator>();
-        a.Library = library;
+        a.Library = clips ?? library;
         return a;
     }
 
@@ -143,7 +145,7 @@ public static class Scenes
     {
         var go = Engine.MakeAsset(new GameObject(name));
         go.tag = "Enemy";
-        Animated(go);
+        Animated(go, "", enemyLibrary);
         Box(go, new Vector3(0, 1.5f, 0), new Vector3(1, 3, 1));
         return go;
     }
@@ -275,19 +277,21 @@ public static class Scenes
         var managers = Obj("Managers");
         managers.AddComponent<StoryManager>();
         managers.AddComponent<MissionManager>();
-        var score = managers.AddComponent<ScoreManager>();
-        score.normalScore = 10; score.heavyScore = 20; score.scoreMultiplier = 1f;
+        var score = ending ? null : managers.AddComponent<ScoreManager>();
+        if (score) { score.normalScore = 10; score.heavyScore = 20; score.scoreMultiplier = 1f; }
         var ai = managers.AddComponent<AIDirector>();
         ai.fireworks = Fx("FireworksFX");
         managers.AddComponent<UpgradeManager>();
         managers.AddComponent<SimpleAchievement>();
         managers.AddComponent<Keyboard_Controller>();
-        managers.AddComponent<FrameRateWatcher>();
-
-        var bg = Obj("Background").AddComponent<BGDirector>();
-        bg.BG = bg.gameObject.AddComponent<tk2dTiledSprite>();
-        bg.BG.Collection = bg.gameObject.AddComponent<tk2dSpriteCollectionData>();
-        bg.BG.Collection.spriteNames = new List<string> { "Skyline", "Forest", "Temple", "Harbour" };
+        if (!ending)
+        {
+            managers.AddComponent<FrameRateWatcher>();
+            var bg = Obj("Background").AddComponent<BGDirector>();
+            bg.BG = bg.gameObject.AddComponent<tk2dTiledSprite>();
+            bg.BG.Collection = bg.gameObject.AddComponent<tk2dSpriteCollectionData>();
+            bg.BG.Collection.spriteNames = new List<string> { "Skyline", "Forest", "Temple", "Harbour" };
+        }
 
         var ground = Obj("Ground", null, ending);
         Box(ground, new Vector3(0, 31.6f, 10), new Vector3(1000, 1.2f, 1), true);
@@ -303,33 +307,13 @@ public static class Scenes
         var parallax = Obj("ParallaxCam", null, true, 0, 37, -160);
         var touch = Obj("TouchController", null, false).AddComponent<TouchController>();
 
-        // UI
+        // UI: the ending keeps only the hidden parts that the player's code writes to
         var uiCam = Obj("UICam");
         var hud = Obj("GameplayUI", uiCam.transform);
         var ui = hud.AddComponent<GameplayUI>();
-        ui.anchorMidL = Enumerable.Range(1, 4).Select(i => Obj("Anchor" + i, hud.transform, true, -8, 4 - i).transform).ToList();
-        ui.anchorTopC = Obj("AnchorTop", hud.transform);
-        ui.missionBars = new List<MissionBar>();
-        ui.progressBarLife = Obj("LifeBar", hud.transform).AddComponent<tk2dUIProgressBar>();
+        ui.progressBarLife = Obj("LifeBar", hud.transform, !ending).AddComponent<tk2dUIProgressBar>();
         ui.progressBarLife.Value = 1f;
-        var scoreBar = Obj("ScoreBar", hud.transform).AddComponent<ScoreBar>();
-        scoreBar.scoreText = Text("Score", scoreBar.transform, "0");
-        scoreBar.starCount = Text("Stars", scoreBar.transform, "0");
-        scoreBar.progressBar = Obj("Progress", scoreBar.transform).AddComponent<tk2dUIProgressBar>();
-        scoreBar.flare = Obj("Flare", scoreBar.transform, false).AddComponent<LensFlare>();
-        ui.scoreBar = scoreBar;
-        var combo = Obj("ComboBar", hud.transform).AddComponent<ComboBar>();
-        combo.comboBar = Obj("Progress", combo.transform).AddComponent<tk2dUIProgressBar>();
-        ui.comboBar = combo;
-        gd.timerText = Text("Timer", hud.transform, "0");
-        score.totalScoreText = Text("TotalScore", hud.transform, "0");
-        score.comboMeterText = Text("Combo", hud.transform, "0");
-        score.multiplierText = Text("Multiplier", hud.transform, "X1.0", false);
-        var finals = Obj("FinalScores", hud.transform);
-        score.offense = Obj("Offense", finals.transform, false); score.offenseText = Text("Value", score.offense.transform, "0");
-        score.defense = Obj("Defense", finals.transform, false); score.defenseText = Text("Value", score.defense.transform, "0");
-        score.timeObj = Obj("Time", finals.transform, false); score.timeText = Text("Value", score.timeObj.transform, "0");
-        gd.hintText = Text("HintText", uiCam.transform, "", false);
+        if (!ending) StageHud(gd, score, ui, uiCam.transform);
 
         // Player
         var guy = Obj("GuyMan", null, ending, 0, 48, 0);
@@ -343,18 +327,25 @@ public static class Scenes
         player = guy.AddComponent<Player>();
         player.my2DCamera = cc; player.touchController = touch; player.parallaxCam = parallax;
         player.health = 100;
-        player.healthMeterText = Text("Health", hud.transform, "100%");
-        player.specialChancesText = Text("Specials", hud.transform, "1");
+        player.healthMeterText = Text("Health", hud.transform, "100%", !ending);
+        player.specialChancesText = Text("Specials", hud.transform, "1", !ending);
         player.leftBoundaryCollider = left.transform; player.rightBoundaryCollider = right.transform;
         player.slash1FX = Fx("SlashFX"); player.downAttackFX = Fx("DownAttackFX");
         player.specialAttackFX = Fx("SpecialFX"); player.specialGunFX = Fx("SpecialGunFX");
         player.GroundFX = Animated(Obj("GroundFX", guy.transform));
         player.statusFX = Animated(Obj("StatusFX", guy.transform, false, 0, 1.5f, 0));
-        player.weaponUI = Animated(Obj("WeaponUI", hud.transform));
+        player.weaponUI = Animated(Obj("WeaponUI", hud.transform, !ending));
         player.groundFXName = "Dust"; player.ambientSFX = s.Ambient;
         player.flare = Obj("Flare", guy.transform, false).AddComponent<LensFlare>();
         player.brosJ = Obj("VoiceBanner", cam2D.transform, false, 0, -2.9f, 0);
         player.brosJ.AddComponent<tk2dSprite>().spriteName = "VoiceBanner";
+        if (ending)
+        {
+            var end = Obj("EndSequence").AddComponent<EndSequence>();
+            end.stageName = s.Scene; end.black = gd.black; end.chapterNameText = gd.chapterNameText;
+            end.flare = Obj("Flare", end.transform, false).AddComponent<LensFlare>();
+            return;
+        }
         Obj("Spotlight", null, true, 0, 53, 0).AddComponent<SpotlightTracking>().target = guy;
 
         var spawner = Obj("EnemySpawner", null, false).AddComponent<EnemySpawner>();
@@ -383,12 +374,31 @@ public static class Scenes
             sd.enemyGroup = new List<GameObject> { Charge(), Range(), Roll("RollEnemy", false), Roll("FreezeRollEnemy", true) };
             sd.bossEnemyGroup = new List<GameObject> { spawner.bossEnemy, Roll("Hado", false), PhantomBoss() };
         }
-        if (ending)
-        {
-            var end = Obj("EndSequence").AddComponent<EndSequence>();
-            end.stageName = s.Scene; end.black = gd.black; end.chapterNameText = gd.chapterNameText;
-            end.flare = Obj("Flare", end.transform, false).AddComponent<LensFlare>();
-        }
+    }
+
+    static void StageHud(GameDirector gd, ScoreManager score, GameplayUI ui, Transform uiCam)
+    {
+        ui.anchorMidL = Enumerable.Range(1, 4).Select(i => Obj("Anchor" + i, ui.transform, true, -8, 4 - i).transform).ToList();
+        ui.anchorTopC = Obj("AnchorTop", ui.transform);
+        ui.missionBars = new List<MissionBar>();
+        var scoreBar = Obj("ScoreBar", ui.transform).AddComponent<ScoreBar>();
+        scoreBar.scoreText = Text("Score", scoreBar.transform, "0");
+        scoreBar.starCount = Text("Stars", scoreBar.transform, "0");
+        scoreBar.progressBar = Obj("Progress", scoreBar.transform).AddComponent<tk2dUIProgressBar>();
+        scoreBar.flare = Obj("Flare", scoreBar.transform, false).AddComponent<LensFlare>();
+        ui.scoreBar = scoreBar;
+        var combo = Obj("ComboBar", ui.transform).AddComponent<ComboBar>();
+        combo.comboBar = Obj("Progress", combo.transform).AddComponent<tk2dUIProgressBar>();
+        ui.comboBar = combo;
+        gd.timerText = Text("Timer", ui.transform, "0");
+        score.totalScoreText = Text("TotalScore", ui.transform, "0");
+        score.comboMeterText = Text("Combo", ui.transform, "0");
+        score.multiplierText = Text("Multiplier", ui.transform, "X1.0", false);
+        var finals = Obj("FinalScores", ui.transform);
+        score.offense = Obj("Offense", finals.transform, false); score.offenseText = Text("Value", score.offense.transform, "0");
+        score.defense = Obj("Defense", finals.transform, false); score.defenseText = Text("Value", score.defense.transform, "0");
+        score.timeObj = Obj("Time", finals.transform, false); score.timeText = Text("Value", score.timeObj.transform, "0");
+        gd.hintText = Text("HintText", uiCam, "", false);
     }
 
     static GameObject Window(string name, Transform parent, bool active = false) => Obj(name, parent, active);

@@ -95,11 +95,16 @@ public class ControlTests
     {
         var game = InPlay().Do("wait 3");
         var enemy = AIDirector.Instance.enemySpawner.transform.GetChild(0);
-        for (int i = 0; i < 40 && Player.Instance.transform.position.x > -40; i++) game.Do("swipe 640 300 400 300\nwait 0.4");
-        float gap = enemy.position.x - Player.Instance.transform.position.x;
-        for (int i = 0; i < 20 && Player.Instance.transform.position.x < 0; i++) game.Do("swipe 640 300 400 300\nwait 0.4");
+        float me = 0, it = 0;
+        for (int i = 0; i < 60 && Player.Instance.transform.position.x <= me + 30; i++)
+        {
+            me = Player.Instance.transform.position.x; it = enemy.position.x;
+            Player.Instance.setHealth(100);
+            game.Do("swipe 640 300 400 300\nwait 0.4");
+        }
+        float jump = Player.Instance.transform.position.x - me;
         Assert.InRange(Player.Instance.transform.position.x, 30f, 60f);
-        Assert.InRange(enemy.position.x - Player.Instance.transform.position.x, gap - 15f, gap + 15f);
+        Assert.InRange(enemy.position.x - it, jump - 15f, jump + 15f);
     }
 
     [Fact]

@@ -35,6 +35,35 @@ public class EnemyTests
     }
 
     [Fact]
+    public void AChargerThatDecidedOutOfRangeAttacksOnceThePlayerComesClose()
+    {
+        var game = Level(1, 1);
+        for (int i = 0; i < 50 && Enemies<ChargeEnemy>().Length == 0; i++) game.Do("wait 0.2");
+        float Gap() => Enemies<ChargeEnemy>().Single().transform.position.x - Player.Instance.transform.position.x;
+        if (System.Math.Abs(Gap()) <= 8) game.Do(Gap() < 0 ? "swipe 640 300 880 300" : "swipe 640 300 400 300");
+        game.Do("wait 3");
+        Assert.Equal(100, Player.Instance.health);
+        for (int i = 0; i < 4 && System.Math.Abs(Gap()) > 4; i++) game.Do(Gap() < 0 ? "swipe 640 300 400 300\nwait 0.5" : "swipe 640 300 880 300\nwait 0.5");
+        for (int i = 0; i < 50 && Player.Instance.health == 100; i++) game.Do("wait 0.1");
+        Assert.True(Player.Instance.health < 100);
+    }
+
+    [Fact]
+    public void ThePhantomBossStrikesWhereItAppears()
+    {
+        var game = Level(4, 20);
+        bool struck = false;
+        for (int i = 0; i < 1800 && !struck; i++)
+        {
+            Player.Instance.setHealth(100);
+            game.Host.Frames(1);
+            var boss = Enemies<BossEnemy>().FirstOrDefault();
+            struck = boss && boss.GetComponent<tk2dSpriteAnimator>().IsPlaying("Attack1") && Player.Instance.health < 100;
+        }
+        Assert.True(struck);
+    }
+
+    [Fact]
     public void AShotCounteredInTimeFliesBackAndHurtsItsSender()
     {
         var game = Level(1, 2);

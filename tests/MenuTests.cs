@@ -61,6 +61,9 @@ public class MenuTests
         Assert.True(GoogleGamesBinding.GetIsSignedIn());
         Assert.Contains("Toggle " + Menu + "/SignIn: on", game.Screen);
         Assert.Equal("False", SavedData.Instance.loadSignInRejection());
+
+        game = new Game(game.Prefs).Do("wait 16");
+        Assert.Equal(1234, GoogleGamesBinding.Scores["<LEADERBOARD_ID_RAIN_NORMAL>"]);
     }
 
     [Fact]

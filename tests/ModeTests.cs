@@ -20,11 +20,12 @@ public class ModeTests
     {
         var game = Game.AtMenu("2").Play();
         for (int i = 0; i < 60 && Player.Instance.health == 100; i++) game.Do("wait 0.5");
+        for (int i = 0; i < 30 && Orb() == null; i++) game.Fight(AIDirector.Instance.enemiesDefeated + 1, 3);
         int health = Player.Instance.health;
         Assert.True(health < 100);
-        for (int i = 0; i < 30 && Orb() == null; i++) game.Fight(AIDirector.Instance.enemiesDefeated + 1, 3);
-        game.Do(TapOn(Orb()) + "\nwait 2");
+        game.Do(TapOn(Orb()));
         Assert.Equal(health + 10, Player.Instance.health);
+        game.Do("wait 2");
 
         for (int i = 0; i < 30 && Orb() == null; i++) game.Fight(AIDirector.Instance.enemiesDefeated + 1, 3);
         Player.Instance.setHealth(100);
@@ -115,6 +116,7 @@ public class ModeTests
         Assert.Contains("5_Survival_Stage", GameDirector.Instance.unlockedStages);
         Assert.Equal("5", SavedData.Instance.loadStage());
         game.Do("wait 8");
+        Assert.Contains("Window: -", game.Screen);
         Assert.Contains("Vortex(Clone)", string.Join(",", Engine.AllSceneObjects().Select(g => g.name)));
         for (int i = 0; i < 30 && Engine.SceneName != "Credits"; i++) game.Do("wait 1");
         game.Do("wait 2");

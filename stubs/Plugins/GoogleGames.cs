@@ -1,5 +1,6 @@
-// Stand-in for the game-services binding: sign-in succeeds, sign-out works, and while signed in
-// scores (the best per board) and unlocked achievements are kept in memory; the show calls print.
+// Stand-in for the game-services binding: sign-in succeeds on a later frame, as a service answers
+// later; sign-out works, and while signed in scores (the best per board) and unlocked achievements
+// are kept in memory; the show calls print.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,7 +32,12 @@ public static class GoogleGamesBinding
     public static readonly List<string> Achievements = new List<string>();
 
     public static bool GetIsSignedIn() => signedIn;
-    public static void DoSignIn() { signedIn = true; GoogleGamesManager.SignedIn(); }
+    public static void DoSignIn()
+    {
+        var answer = new GameObject("GoogleGamesAnswer");
+        UnityEngine.Object.DontDestroyOnLoad(answer);
+        answer.AddComponent<SignInAnswer>().asked = Time.frameCount;
+    }
     public static void DoSignOut() { signedIn = false; GoogleGamesManager.SignedOut(); }
 
     public static void DoSubmitScore(string leaderboardId, long score)
@@ -49,6 +55,19 @@ public static class GoogleGamesBinding
 
     public static void DoShowAllAchievements() =>
         Engine.Output("Achievements unlocked: " + (Achievements.Count == 0 ? "none" : string.Join(", ", Achievements)));
+
+    /// <summary>The service's answer to a sign-in, given on a frame after the one that asked.</summary>
+    class SignInAnswer : MonoBehaviour
+    {
+        public int asked;
+        void Update()
+        {
+            if (Time.frameCount <= asked) return;
+            Destroy(gameObject);
+            signedIn = true;
+            GoogleGamesManager.SignedIn();
+        }
+    }
 
     /// <summary>Host side: a new player, signed out, with nothing kept.</summary>
     public static void Reset() { signedIn = false; Scores.Clear(); Achievements.Clear(); }

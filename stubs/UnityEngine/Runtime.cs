@@ -81,7 +81,7 @@ namespace UnityEngine
     public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
     public static class QualitySettings { public static int vSyncCount; }
     public static class Handheld { public static void StartActivityIndicator() { } }
-    public static class SystemInfo { public static string deviceUniqueIdentifier => "device-" + Environment.MachineName.GetHashCode().ToString("x8"); }
+    public static class SystemInfo { public static string deviceUniqueIdentifier => "device-" + Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName))).ToLowerInvariant(); }
 
     public static class Screen
     {
