@@ -371,7 +371,7 @@ public static class Scenes
         {
             var sd = Obj("SurvivalDirector").AddComponent<SurvivalDirector>();
             sd.enemySpawner = spawner;
-            sd.enemyGroup = new List<GameObject> { Charge(), Range(), Roll("RollEnemy", false), Roll("FreezeRollEnemy", true) };
+            sd.enemyGroup = new List<GameObject> { spawner.enemy1, spawner.enemy2, Roll("RollEnemy", false), Roll("FreezeRollEnemy", true) };
             sd.bossEnemyGroup = new List<GameObject> { spawner.bossEnemy, Roll("Hado", false), PhantomBoss() };
         }
     }

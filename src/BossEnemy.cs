@@ -145,6 +145,14 @@ public class BossEnemy : MonoBehaviour {
         Debug.DrawLine(targetVector, targetVector - shiftVector, Color.blue);
     }
 
+    void MoveToBoundary(Vector3 destinationPosition) {
+        // Keeps the remaining dash length but moves its end relative to destinationPosition.
+        Vector3 distanceToMove = this.transform.position - dashVector;
+        dashVector = new Vector3(destinationPosition.x - distanceToMove.x, dashVector.y, dashVector.z);
+        // The charge's target keeps its distance from the player, so a charge ends beside the player.
+        targetVector.x = destinationPosition.x - (player.transform.position.x - targetVector.x);
+    }
+
     IEnumerator decisionMaker() {
         deciding = true;
         yield return new WaitForSeconds(Random.Range(1f, maxDecisionTime));

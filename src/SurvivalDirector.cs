@@ -69,13 +69,14 @@ public class SurvivalDirector : MonoBehaviour {
         StartCoroutine(SoundManager.Instance.fadeOutMusic(.007f));
         yield return new WaitForSeconds(5);
         SoundManager.Instance.playOST("BossTrack");
+        // Kept before spawnBoss, which puts the live clone in bossEnemy.
+        GameObject prevBoss = enemySpawner.bossEnemy;
         enemySpawner.StartCoroutine("spawnBoss");
 
 
 
         GameObject prevEnemy1 = enemySpawner.enemy1;
         GameObject prevEnemy2 = enemySpawner.enemy2;
-        GameObject prevBoss = enemySpawner.bossEnemy;
 
         while (true) {
             yield return new WaitForSeconds(60);
@@ -100,11 +101,11 @@ public class SurvivalDirector : MonoBehaviour {
                 enemySpawner.bossEnemy = bossEnemyGroup[Random.Range(0, bossEnemyGroup.Count)];
             }
 
+            prevBoss = enemySpawner.bossEnemy;
             enemySpawner.StartCoroutine("spawnBoss");
 
             prevEnemy1 = enemySpawner.enemy1;
             prevEnemy2 = enemySpawner.enemy2;
-            prevBoss = enemySpawner.bossEnemy;
             Debug.Log("SWITCHED");
         }
     }
@@ -142,11 +143,13 @@ public class SurvivalDirector : MonoBehaviour {
     #region ENDING
 
     /// <summary>
-    /// Stops the wave and switch loops before clearing, so no new enemies spawn after the end.
+    /// Stops the wave and switch loops, and the spawner's own waves, before clearing, so no new
+    /// enemies spawn after the end.
     /// </summary>
     public void EndSurvival() {
 
         StopAllCoroutines();
+        enemySpawner.StopAllCoroutines();
         AIDirector.Instance.clearEnemies();
 
         var score = ScoreManager.Instance.score;

@@ -25,11 +25,13 @@ public class tk2dUIExtDemoWindowCompleted : tk2dUIExtNavigationElement {
 	}
 	
 	/// <summary>
-	/// Only after a finished level: after a death the outro would show the hint again.
+	/// Only after a finished level (after a death the outro would show the hint again), and only to
+	/// a level that the level window would open; the last level leads on to the next stage.
 	/// </summary>
 	public void OnNextClick()
 	{
-		if (!Player.Instance.iDied) {
+		string next = PersistantObj.Instance.nextLevelName;
+		if (!Player.Instance.iDied && (string.IsNullOrEmpty(next) || tk2dUIExtDemoWindowLevels.IsUnlocked(next))) {
 			GameDirector.Instance.StartCoroutine(GameDirector.Instance.NextLevel());
 		}
 	}

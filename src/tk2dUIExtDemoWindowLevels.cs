@@ -50,7 +50,7 @@ public class tk2dUIExtDemoWindowLevels : tk2dUIExtNavigationElement {
 	/// A level is open when its row says so, or when the level before it has a saved record at this
 	/// difficulty.
 	/// </summary>
-	bool IsUnlocked(string levelID)
+	public static bool IsUnlocked(string levelID)
 	{
 		string previous;
 		if (GameDataManager.Instance.missionSelector[levelID].unlocked) return true;

@@ -64,6 +64,30 @@ public class EnemyTests
     }
 
     [Fact]
+    public void ThePhantomBossChargeEndsBesideAPlayerWhoWrappedDuringIt()
+    {
+        var game = Level(4, 20);
+        float Me() => Player.Instance.transform.position.x;
+        BossEnemy boss = null;
+        bool wrapped = false;
+        for (int i = 0; i < 3000 && !wrapped; i++)
+        {
+            Player.Instance.setHealth(100);
+            game.Host.Frames(1);
+            boss = Enemies<BossEnemy>().FirstOrDefault();
+            string clip = boss ? Game.Clip(boss.GetComponent<tk2dSpriteAnimator>()) : "";
+            float gap = boss ? boss.transform.position.x - Me() : 0;
+            if (clip == "Attack1" && Me() < 40) game.Do("swipe 640 300 880 300");
+            if ((clip == "Idle" || clip == "-") && System.Math.Abs(gap) > 6) game.Do(gap < 0 ? "swipe 640 300 400 300" : "swipe 640 300 880 300");
+            if (clip == "Attack2" && Me() > 40)
+                for (int k = 0; k < 10 && !wrapped; k++) wrapped = game.Do("swipe 640 300 880 300") != null && Me() < 0;
+        }
+        game.Do("wait 6");
+        Assert.True(wrapped);
+        Assert.InRange(boss.transform.position.x - Me(), -25f, 25f);
+    }
+
+    [Fact]
     public void AShotCounteredInTimeFliesBackAndHurtsItsSender()
     {
         var game = Level(1, 2);

@@ -49,13 +49,21 @@ public class LevelTests
         Assert.Equal("rain_2", PersistantObj.Instance.levelName);
         Assert.Contains("Window: WindowGame", game.Screen);
 
-
         game = new Game(game.Prefs).Do("wait 16").Play(2);
         Assert.Equal("rain_2", PersistantObj.Instance.levelName);
         game.Do("key Escape\nclick " + Windows + "WindowPaused OnRestartClick\nwait 4");
         Assert.Equal("rain_2", PersistantObj.Instance.levelName);
         Assert.Contains("Window: WindowGame", game.Screen);
         Assert.Empty(game.Errors.Where(e => !e.StartsWith("EXECUTE")));
+
+        // A level ended with a failed mission saves nothing, so Next does not start the level after it.
+        game = Game.AtMenu("1", ("rain_3_Normal", "1")).Play(4);
+        for (int t = 0; t < 95; t++) { Player.Instance.setHealth(100); game.Do("wait 1"); }
+        game.Fight(MissionManager.Instance.TotalEnemies(), 90, heal: true).Do("wait 12");
+        Assert.Null(SavedData.Instance.loadLevel("rain_4_Normal"));
+        game.Do("click " + Windows + "WindowCompleted OnNextClick\nwait 4");
+        Assert.Equal("rain_4", PersistantObj.Instance.levelName);
+        Assert.Contains("Window: WindowCompleted", game.Screen);
     }
 
     [Fact]

@@ -83,21 +83,35 @@ public class ModeTests
         GoogleGamesBinding.Reset();
         var game = Game.AtMenu("5").Play();
         var spawner = AIDirector.Instance.enemySpawner;
-        var firstBoss = spawner.bossEnemy;
+        var bosses = new System.Collections.Generic.List<GameObject>();
         int Count() => spawner.GetComponentsInChildren<Collider>().Length;
-        for (int t = 0; t < 19; t++) { Player.Instance.setHealth(100); game.Do("wait 1"); }
+        int Adds() => spawner.GetComponentsInChildren<Collider>().Count(c => c.name.EndsWith("Enemy(Clone)") && !c.name.StartsWith("Boss"));
+        void Wait(float seconds)
+        {
+            Player.Instance.setHealth(100);
+            game.Do("wait " + seconds);
+            if (spawner.bossEnemy.name.EndsWith("(Clone)") && !bosses.Contains(spawner.bossEnemy)) bosses.Add(spawner.bossEnemy);
+        }
+        for (int t = 0; t < 19; t++) Wait(1);
         int before = Count();
-        for (int t = 0; t < 3; t++) { Player.Instance.setHealth(100); game.Do("wait 1"); }
+        for (int t = 0; t < 3; t++) Wait(1);
         Assert.Equal(before + 2, Count());
-        for (int t = 0; t < 45; t++) { Player.Instance.setHealth(100); game.Do("wait 1"); }
-        Assert.NotSame(firstBoss, spawner.bossEnemy);
+        for (int t = 0; t < 45; t++) Wait(1);
         Assert.Contains(game.Log, l => l == "Log: SWITCHED");
-        for (int t = 0; t < 140; t++) { Player.Instance.setHealth(100); game.Do("wait 1"); }
+        for (int t = 0; t < 140; t++) Wait(1);
         Assert.Contains("ACHIEVEMENT_ID_07", GoogleGamesBinding.Achievements);
+        Assert.True(bosses.Count >= 3);
+        for (int i = 1; i < bosses.Count; i++) Assert.NotEqual(bosses[i - 1].name, bosses[i].name);
 
+        // Dies just after a wave begins, two seconds before it would land: nothing lands after the end.
         ScoreManager.Instance.score = 3500;
-        for (int i = 0; i < 120 && !Player.Instance.iDied; i++) game.Do("wait 0.5");
+        int adds = Adds();
+        for (int i = 0; i < 300 && Adds() == adds; i++) Wait(0.1f);
+        for (int t = 0; t < 18; t++) Wait(1);
+        game.Do("wait 0.3");
+        for (int i = 0; i < 30 && !Player.Instance.iDied; i++) { Player.Instance.OnDamage(new HitEvent(1000, Vector3.zero, Player.Instance.slash1FX, false, "MELEE")); game.Do("frames 1"); }
         game.Do("wait 12");
+        Assert.Equal(0, Count());
         Assert.Contains("Window: WindowCompleted", game.Screen);
         Assert.Contains("Text UICam/Windows/WindowCompleted/Stars: 2", game.Screen);
         var saved = SavedData.Instance.loadLevel("survival_1_Normal");
