@@ -40,10 +40,10 @@ public class EnemyTests
         var game = Level(1, 1);
         for (int i = 0; i < 50 && Enemies<ChargeEnemy>().Length == 0; i++) game.Do("wait 0.2");
         float Gap() => Enemies<ChargeEnemy>().Single().transform.position.x - Player.Instance.transform.position.x;
-        if (System.Math.Abs(Gap()) <= 8) game.Do(Gap() < 0 ? "swipe 640 300 880 300" : "swipe 640 300 400 300");
+        if (System.Math.Abs(Gap()) <= 8) game.Do(Game.DashToward(-Gap()));
         game.Do("wait 3");
         Assert.Equal(100, Player.Instance.health);
-        for (int i = 0; i < 4 && System.Math.Abs(Gap()) > 4; i++) game.Do(Gap() < 0 ? "swipe 640 300 400 300\nwait 0.5" : "swipe 640 300 880 300\nwait 0.5");
+        for (int i = 0; i < 4 && System.Math.Abs(Gap()) > 4; i++) game.Do(Game.DashToward(Gap()) + "\nwait 0.5");
         for (int i = 0; i < 50 && Player.Instance.health == 100; i++) game.Do("wait 0.1");
         Assert.True(Player.Instance.health < 100);
     }
@@ -78,9 +78,13 @@ public class EnemyTests
             string clip = boss ? Game.Clip(boss.GetComponent<tk2dSpriteAnimator>()) : "";
             float gap = boss ? boss.transform.position.x - Me() : 0;
             if (clip == "Attack1" && Me() < 40) game.Do("swipe 640 300 880 300");
-            if ((clip == "Idle" || clip == "-") && System.Math.Abs(gap) > 6) game.Do(gap < 0 ? "swipe 640 300 400 300" : "swipe 640 300 880 300");
+            if ((clip == "Idle" || clip == "-") && System.Math.Abs(gap) > 6) game.Do(Game.DashToward(gap));
             if (clip == "Attack2" && Me() > 40)
-                for (int k = 0; k < 10 && !wrapped; k++) wrapped = game.Do("swipe 640 300 880 300") != null && Me() < 0;
+                for (int k = 0; k < 10 && !wrapped; k++)
+                {
+                    game.Do("swipe 640 300 880 300");
+                    wrapped = Me() < 0;
+                }
         }
         game.Do("wait 6");
         Assert.True(wrapped);

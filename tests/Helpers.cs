@@ -63,6 +63,9 @@ public sealed class Game
 
     public static string Clip(tk2dSpriteAnimator a) => a.Playing ? a.CurrentClip.name : "-";
 
+    /// <summary>The swipe that dashes toward a point dx away along x.</summary>
+    public static string DashToward(float dx) => dx < 0 ? "swipe 640 300 400 300" : "swipe 640 300 880 300";
+
     /// <summary>Fights as a player would: dashes toward the nearest enemy and taps toward it,
     /// until the director counts that many defeated enemies or the time runs out.</summary>
     public Game Fight(int defeated, float seconds = 60f, string extra = null, bool heal = false)
@@ -74,7 +77,7 @@ public sealed class Game
             var enemies = AIDirector.Instance.enemySpawner.GetComponentsInChildren<Collider>().Where(c => c.tag == "Enemy").ToList();
             if (enemies.Count == 0) { Do("wait 0.2"); continue; }
             var dx = enemies.Select(e => e.transform.position.x - me).OrderBy(System.Math.Abs).First();
-            if (System.Math.Abs(dx) > 3.5f) Do(dx < 0 ? "swipe 640 300 400 300" : "swipe 640 300 880 300");
+            if (System.Math.Abs(dx) > 3.5f) Do(DashToward(dx));
             else if (extra != null && t % 2 < 0.2f) Do(extra);
             else Do(dx < 0 ? "tap 300 300" : "tap 1000 300");
             Do("wait 0.1");
