@@ -316,6 +316,7 @@ public class BossEnemy : MonoBehaviour {
     }
 
     IEnumerator Death() {
+        MissionManager.Instance.UpdateKillCount();
         ScoreManager.Instance.addNormal("MELEE");
         StopCoroutine("Attack");
         guyMan.Play("Death");

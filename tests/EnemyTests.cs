@@ -49,7 +49,7 @@ public class EnemyTests
     }
 
     [Fact]
-    public void ThePhantomBossStrikesWhereItAppears()
+    public void ThePhantomBossStrikesWhereItAppearsAndItsDefeatCountsAsAKill()
     {
         var game = Level(4, 20);
         bool struck = false;
@@ -61,6 +61,8 @@ public class EnemyTests
             struck = boss && boss.GetComponent<tk2dSpriteAnimator>().IsPlaying("Attack1") && Player.Instance.health < 100;
         }
         Assert.True(struck);
+        game.Fight(1, 300, heal: true);
+        Assert.Contains("Bar UICam/GameplayUI/Anchor1/MissionBar(Clone)/Progress: 1.00", game.Screen);
     }
 
     [Fact]
