@@ -14,6 +14,7 @@ public class AchievementProperty : MonoBehaviour {
 		aActivation = activation;
 		aActivationValue = activationValue;
 		aInitialValue = initValue;
+		aValue = initValue;
 	}
 	
 	// Use this for initialization

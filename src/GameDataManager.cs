@@ -75,16 +75,20 @@ public class GameDataManager : MonoBehaviour {
         rows = file.text.Split('\n');
         // A row is split on '"' first so commas inside quoted dialog are not treated as columns.
         for (int i = 1; i < rows.Length; i++) {
+            // A dialog that runs over several lines leaves its quote open: the lines that follow
+            // are joined back onto the row until the quote closes.
+            string row = rows[i];
+            while (row.Split('"').Length % 2 == 0 && i + 1 < rows.Length) row += "\n" + rows[++i];
             //this is create a copy of the string if it has a ", there could be passages        
-            string[] quoteSplit = rows[i].Split('"');
+            string[] quoteSplit = row.Split('"');
             //0 index is the first string until the start of the " char
             string dialog = string.Empty;
             //sample row looks like this : 
             //3_S_1,4,Sharon,S_Sharon,"Markus! Did you see that? 
             //We think it may be some sort of time loop, but we're not exactly sure yet. "
-            //notice the dialog has a new line, but that does not matter to us as we've parsed it into
-            //two separate strings
-            string[] columns = rows[i].Split(',');
+            //notice the dialog has a new line: both lines were joined into one row above, so the
+            //dialog keeps its line break
+            string[] columns = row.Split(',');
             //quotes can be more than 2, but  given our presumption of how 
             //speech can be broken up, the max will be 2
             if(quoteSplit.Length >= 2){                

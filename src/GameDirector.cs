@@ -99,6 +99,13 @@ public class GameDirector : MonoBehaviour
 		SavedData.Instance.loadDifficulty();
 		Hints.populateList();
 	}
+
+	void OnDestroy()
+	{
+		GoogleGamesManager.OnSignInSucceeded -= OnSignIn;
+		GoogleGamesManager.OnSignedOut -= OnSignOut;
+		GoogleGamesManager.OnSignInFailed -= OnSignInFailed;
+	}
 	
 	void Start()
 	{
@@ -159,10 +166,18 @@ public class GameDirector : MonoBehaviour
 		content.Add("user_signature", "<CHARTBOOST_USER_SIGNATURE>"); 
 		byte[] responseArray = null; 
 		
-		using (WebClient client = new WebClient()) 
-		{ 
-			responseArray = client.UploadValues(url, "PUT", content); 
-		} 
+		// Offline or refused, the upload throws; the intro goes on with no response.
+		try
+		{
+			using (WebClient client = new WebClient()) 
+			{ 
+				responseArray = client.UploadValues(url, "PUT", content); 
+			} 
+		}
+		catch (WebException e)
+		{
+			Debug.Log(e.Message);
+		}
 		
 		if (responseArray == null) 
 		{ 

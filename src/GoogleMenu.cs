@@ -33,6 +33,13 @@ public class GoogleMenu : MonoBehaviour
 			stageNameSuffix = "_Crazy";
 	}
 	
+	void OnDestroy()
+	{
+		GoogleGamesManager.OnSignInSucceeded -= OnSignIn;
+		GoogleGamesManager.OnSignedOut -= OnSignOut;
+		GoogleGamesManager.OnSignInFailed -= OnSignInFailed;
+	}
+	
 	void Update()
 	{
 		// Escape is the Android back button.

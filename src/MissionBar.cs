@@ -36,6 +36,9 @@ public class MissionBar : MonoBehaviour {
             a += 0.1f;
             yield return new WaitForEndOfFrame();        
         }		
+        foreach(var r in renderers){
+            r.color = new Color(1, 1, 1, 1);
+        }
 	}
 	
 	IEnumerator fadeText(float starting,float interpolator){
@@ -51,6 +54,10 @@ public class MissionBar : MonoBehaviour {
           	
           	yield return new WaitForEndOfFrame();        
         }		
+        foreach(var r in renderers)
+        {
+            r.color = new Color(1, 1, 1, 1);
+        }
 	}
 
     // Update is called once per frame

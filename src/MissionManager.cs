@@ -23,14 +23,12 @@ public class MissionManager : MonoBehaviour
         Instance = this;
     }
 
-    /// <summary>
-    /// currentUsedAttacks and currentTime are not reset here, so they carry over between stages in
-    /// the same scene.
-    /// </summary>
     void resetCounts(){
         currentKillCount  = 0;
         currentCounters = 0;
         currentAirKills = 0;
+        currentUsedAttacks = 0;
+        currentTime = 0;
         currentMissions.Clear();
         completedMissions.Clear();
     }

@@ -26,8 +26,7 @@ public class ScoreBar : MonoBehaviour {
 	{
 		scoreText.text = newScore.ToString();
 		
-        // Star three needs a score at or above its threshold, while stars one and two need
-        // strictly above theirs.
+        // Each star needs a score at or above its threshold, as the final scoring counts it.
         if(newScore >= starThreshold3)
         {
             starCount.text = 3+string.Empty;
@@ -40,7 +39,7 @@ public class ScoreBar : MonoBehaviour {
 				soundThreshold3 = true;
 			}
         }
-        else if(newScore > starThreshold2)
+        else if(newScore >= starThreshold2)
         {
             starCount.text = 2 + string.Empty;
 			// The bar shows progress toward the next threshold; e.g. 1500 against a star-three
@@ -53,7 +52,7 @@ public class ScoreBar : MonoBehaviour {
 				soundThreshold2 = true;
 			}
         }
-        else if(newScore > starThreshold1)
+        else if(newScore >= starThreshold1)
         {
             starCount.text = 1 +string.Empty;
 			progressBar.Value = (float) newScore/(float) starThreshold2;

@@ -43,7 +43,7 @@ public class SimpleAchievement : MonoBehaviour {
 
     public void addHardBossDefeated(string bossID) {
         //Check if bossID has already been defeated
-        if (!hardBosses.Any(x => x.Contains(bossID))) {
+        if (!hardBosses.Contains(bossID)) {
             hardBosses.Add(bossID);
         }
 
@@ -59,7 +59,7 @@ public class SimpleAchievement : MonoBehaviour {
 
     public void addCrazyBossDefeated(string bossID) {
         //Check if bossID has already been defeated
-        if (!crazyBosses.Any(x => x.Contains(bossID))) {
+        if (!crazyBosses.Contains(bossID)) {
             crazyBosses.Add(bossID);
         }
 

@@ -69,9 +69,10 @@ public class SoundManager : MonoBehaviour {
     }
 
     public void playGameOST() {
-        // stopOST destroys the component that holds the source, so baseTrack may test as destroyed
-        // here and the gameplay clip then never plays.
+        // stopOST destroys the menu track's source at the end of the frame, so the gameplay clip
+        // plays on the source that loadOST made for the level.
         stopOST();
+        baseTrack = gameplayTrack;
 
         if (baseTrack) {
             baseTrack.clip = gameplayTrack.clip;
@@ -89,9 +90,9 @@ public class SoundManager : MonoBehaviour {
     public void stopOST() {
         if (baseTrack) {
             baseTrack.Stop();
-            // Destroys the component reached through baseTrack.audio, not only the clip, so the
-            // next playOST has to add a new source.
-            Destroy(baseTrack.audio);
+            // Destroys the source itself, not only the clip, so the next playOST has to add a new
+            // source.
+            Destroy(baseTrack);
         }
     }
 

@@ -26,6 +26,9 @@ public class StoryPopup : MonoBehaviour {
 
             yield return new WaitForEndOfFrame();
         }
+        foreach (tk2dSprite renderer in renderers) {
+            renderer.color = new Color(1, 1, 1, 1);
+        }
     }
 
     /// <summary>
@@ -43,6 +46,9 @@ public class StoryPopup : MonoBehaviour {
             alpha += interpolator;
 
             yield return new WaitForEndOfFrame();
+        }
+        foreach (tk2dTextMesh renderer in renderers) {
+            renderer.color = new Color(1, 1, 1, 1);
         }
     }
 

@@ -62,6 +62,10 @@ public class TouchController : MonoBehaviour {
     public void touch() {
 
         if (StoryManager.Instance.inStoryMode || GameplayUI.Instance.displayingMissions) {
+            // Story dialogue still advances on a single-finger release.
+            if (Touched != null && Input.touchCount == 1 && Input.GetTouch(0).phase == TouchPhase.Ended) {
+                Touched();
+            }
             return;
         }
         if (Input.touchCount == 1) {

@@ -85,7 +85,7 @@ public class RulesTests
     }
 
     [Fact]
-    public void StoryRowsKeepQuotedCommasAndPlayInSequence()
+    public void StoryRowsKeepQuotedCommasAndLineBreaksAndPlayInSequence()
     {
         Engine.Reset();
         Engine.Build(() => new GameObject("Data").AddComponent<GameDataManager>());
@@ -94,6 +94,8 @@ public class RulesTests
         Assert.Equal(new[] { 1, 2 }, rain.ConvertAll(s => s.sequenceNo));
         Assert.Equal("The rain has not stopped for nine days, and something moves inside it.", rain[0].dialog);
         Assert.Equal("Tap the side of the screen where you want to strike.", GameDataManager.Instance.storyData["tutorial_1"][1].dialog);
+        Assert.Equal("The fields are burning from the inside out.\nSmoke, ash and worse are coming.", GameDataManager.Instance.storyData["fire_1"][0].dialog);
+        Assert.Equal(2, GameDataManager.Instance.storyData["lightning_1"].Count);
         Assert.Equal(Mission_Type.TUTORIAL, GameDataManager.Instance.missionData["TUTORIAL"].missionType);
     }
 

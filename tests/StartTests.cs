@@ -41,6 +41,21 @@ public class StartTests
     }
 
     [Fact]
+    public void TheIntroReachesTheMenuWhenTheDeviceListIsRefused()
+    {
+        var game = new Game();
+        while (Engine.SceneName != "0_Tutorial_Stage") game.Host.Frames(1);
+        var closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        closed.Start();
+        GameDirector.Instance.deviceListURL = "http://127.0.0.1:" + ((System.Net.IPEndPoint)closed.LocalEndpoint).Port + "/devicelists/AndroidList";
+        closed.Stop();
+        game.Do("wait 16");
+        Assert.True(GameDirector.Instance.activateMenu);
+        Assert.Contains("Window: WindowMenu", game.Screen);
+        Assert.Empty(game.Errors);
+    }
+
+    [Fact]
     public void SettingsSavedInOneRunAreReadByTheNext()
     {
         var first = Game.AtMenu();
