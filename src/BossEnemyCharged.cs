@@ -126,7 +126,7 @@ public class BossEnemyCharged : MonoBehaviour
 
         if (letsRoll && onGround && !gamePaused)
         {
-            // cancelAttack keeps one timer running; the charge ends after 5 s even with no hit.
+            // cancelAttack keeps one timer running; the charge ends after 5 s unless a hit ends it first.
             if (!cancelAttack) StartCoroutine("cancelSneakAttack");
             this.transform.position = new Vector3(this.transform.position.x + dirVector.x * speed, this.transform.position.y, this.transform.position.z);
             // Charge damage scales with difficulty; sneak strikes use raw attackPower.
@@ -143,8 +143,10 @@ public class BossEnemyCharged : MonoBehaviour
                     hitColliders[i].SendMessage("OnDamage", he, SendMessageOptions.DontRequireReceiver);
                     guyMan.Play("HitFly");
                     letsRoll = false;
-                    // A charge hit sends the boss airborne, which stops the charge.
+                    // A charge hit sends the boss airborne, which stops the charge and its timer.
                     onGround = false;
+                    StopCoroutine("cancelSneakAttack");
+                    cancelAttack = false;
                 }
                 i++;
             }
@@ -437,6 +439,9 @@ public class BossEnemyCharged : MonoBehaviour
 
         ScoreManager.Instance.addNormal("MELEE");
         StopCoroutine("Attack");
+        // A charge under way ends with the defeat, and so does its timer.
+        letsRoll = false;
+        StopCoroutine("cancelSneakAttack");
         // With a BossEnemyBoss the defeat hands over to the other mode instead of dying.
         if (bossEnemyBoss) { 
             bossEnemyBoss.OnSwitchAI(AIType);

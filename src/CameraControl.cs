@@ -30,9 +30,8 @@ public class CameraControl : MonoBehaviour {
 				interpolator += Time.deltaTime * dashSpeed;
 			}
 				transform.localPosition = Vector3.Lerp (transform.localPosition, dashVector, interpolator);
-			// The pan ends only on the y axis; a horizontal-only pan stays active until y also
-			// settles.
-			if (Mathf.Abs (transform.localPosition.y - (dashVector.y)) < 0.001f) {
+			// The pan ends once the camera has settled on the target in every axis.
+			if (Vector3.Distance (transform.localPosition, dashVector) < 0.001f) {
 				startDash = false;
 			}
 		}

@@ -20,6 +20,8 @@ public class CameraShake : MonoBehaviour {
 				originPosition.y + shake_intensity * Random.Range(-100,100),
 				originPosition.z);
 			shake_intensity -= shake_decay;
+			// The shake ends with the camera back where it started.
+			if(shake_intensity <= 0) myCam.transform.localPosition = originPosition;
 
 		}
 	}
@@ -29,8 +31,9 @@ public class CameraShake : MonoBehaviour {
 	}
 
 	public void camShake(float intensity, float decay){
-		// Zeroing first makes each call restart the shake from the current position, replacing any
-		// shake in progress.
+		// Zeroing first makes each call restart the shake from its origin, replacing any shake in
+		// progress.
+		if(shake_intensity > 0) myCam.transform.localPosition = originPosition;
 		shake_intensity = 0;
 		if(shake_intensity <=0 ){
 			Shake ();

@@ -160,8 +160,8 @@ public class ChargeEnemy : MonoBehaviour {
 				isAttacking = false;
 				guyMan.Play("Idle");
 				
-				// Runs every frame while idle, so several decisionMaker coroutines can queue and
-				// each may start an attack after its own delay.
+				// Runs on each return to idle, so several decisionMaker coroutines can queue; one
+				// that ends while an attack is under way starts none.
 				StartCoroutine("decisionMaker");
 			}
 		}
@@ -176,7 +176,7 @@ public class ChargeEnemy : MonoBehaviour {
 	
 	IEnumerator decisionMaker(){
 		yield return new WaitForSeconds ((Random.Range (0.5f, maxDecisionTime)));
-		if(Mathf.Abs(transform.position.x - player.transform.position.x) <= attackRange  && !AIDirector.Instance.isExecution && onGround && !dying){
+		if(Mathf.Abs(transform.position.x - player.transform.position.x) <= attackRange  && !AIDirector.Instance.isExecution && onGround && !dying && !isAttacking){
 			StartCoroutine("Attack");
 			isAttacking = true;
 		}
@@ -301,6 +301,8 @@ public class ChargeEnemy : MonoBehaviour {
 		SoundManager.Instance.playSFX(soundFX);
 		ScoreManager.Instance.addNormal("MELEE");
 		StopCoroutine("Attack");
+		// A charge under way ends with the death.
+		letsRoll = false;
 		guyMan.Play("Death");
 		
 		// Count and wave update happen immediately, before the 0.6 second death animation.

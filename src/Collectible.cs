@@ -56,6 +56,8 @@ public class Collectible : MonoBehaviour {
 	}
 
 	void OnEnable(){
+		// A collect cut short when the orb went away must not block the next one.
+		collecting = false;
 		// guyMan is null on the first enable, before Start runs, so Start launches lifeSpan
 		// itself; later enables restart it here, as for pooled reuse.
 		if(guyMan){

@@ -267,7 +267,7 @@ public class Player : MonoBehaviour {
 			// Landing after a down attack does a ground-slam hit with a short hit pause, shake and
 			// effect. The hit pause is skipped on the spawn drop.
 			if(goingDown) {
-				if(isSpawned) {
+				if(!isSpawned) {
 					StartCoroutine("hitPause", 0.1f);
 				}
 				if(!GameDirector.Instance.stageName.Contains("6")) {
@@ -740,7 +740,7 @@ public class Player : MonoBehaviour {
 		for(int i=0; i<enemies.Length; i++) {
 			if(enemies[i].tag == "Enemy") {
 				float distanceToEnemy = Mathf.Abs(transform.position.x - enemies[i].transform.position.x);
-				if(distanceToEnemy < closestEnemyDistance) {
+				if(distanceToEnemy < 3 && distanceToEnemy - 2 < closestEnemyDistance) {
 					closestEnemyDistance = distanceToEnemy - 2;
 					if(closestEnemyDistance < 0) {
 						closestEnemyDistance = 0;

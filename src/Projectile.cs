@@ -47,6 +47,8 @@ public class Projectile : MonoBehaviour {
 					target.SendMessage("OnDamage", hitEvent, SendMessageOptions.DontRequireReceiver);
 					myAnim.Play("ProjectileHit");
 					destroyed = true;
+					// The hit ends the shot's life here, so lifeSpan must not end it again.
+					StopCoroutine("lifeSpan");
 					StartCoroutine("delayedDestroy");
 				}
 				else if (hitEnemies[i].tag.Contains("Enemy") && backToSender)

@@ -130,9 +130,9 @@ public class TutorialManager : MonoBehaviour
 		handAttack.GetComponent<TutorialObject>().PlayAnimation("HandTap");
 		
 		// This relies on the orb pooled at the first dummy's death being named "Orb(Clone)". The
-		// step waits until that orb is no longer active.
+		// step waits until that orb is no longer active; an orb already gone is not waited for.
 		GameObject orbObj = GameObject.Find("Orb(Clone)");
-		while(orbObj.activeSelf)
+		while(orbObj && orbObj.activeSelf)
 		{
 			yield return new WaitForEndOfFrame();
 		}

@@ -77,10 +77,10 @@ public class TutorialObject : MonoBehaviour {
 			
 			ScoreManager.Instance.addNormal(h.damageType);
 			
-			if(health<=0)
+			if(health<=0 && !dying)
 			{
 				
-				// Setting dying first stops later hits from reporting the same death twice.
+				// A hit that waited out its hit-stop after another hit's death does not report it again.
 				dying = true;
 				myAnim.Play("DummyDeath");
 				

@@ -118,6 +118,13 @@ public class ControlTests
         Assert.True(Player.Instance.health < 100);
         Assert.Contains("shake", shakes);
 
+        // Set off to one side at its height, the camera pans all the way back when it recentres.
+        var follow = Player.Instance.my2DCamera.transform;
+        game.Do("wait 4");
+        follow.localPosition += new Vector3(2, 0, 0);
+        game.Do("wait 2.5");
+        Assert.Equal(0f, follow.localPosition.x, 1);
+
         game.Do("wait 2");
         var pan = GameObject.Find("Camera").transform;
         float yaw = pan.eulerAngles.y;

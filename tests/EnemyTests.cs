@@ -49,6 +49,30 @@ public class EnemyTests
     }
 
     [Fact]
+    public void AChargerShotDownMidChargeStopsWhereItFalls()
+    {
+        var game = Level(1, 1).Do("two 300 300 1000 300\nwait 1");
+        ChargeEnemy charger = null;
+        for (int i = 0; i < 3000 && charger == null; i++)
+        {
+            Player.Instance.setHealth(100);
+            var e = Enemies<ChargeEnemy>().FirstOrDefault();
+            float gap = e ? e.transform.position.x - Player.Instance.transform.position.x : 99;
+            if (e && e.health <= 0) charger = e;
+            else if (e && Game.Clip(e.GetComponent<tk2dSpriteAnimator>()) == "ChargeMoving" && System.Math.Abs(gap) < 12)
+            {
+                e.health = 1;
+                game.Do(gap < 0 ? "tap 300 300" : "tap 1000 300");
+            }
+            else game.Host.Frames(1);
+        }
+        float x = charger.transform.position.x;
+        game.Do("frames 12");
+        Assert.Equal(x, charger.transform.position.x);
+        Assert.Equal(100, Player.Instance.health);
+    }
+
+    [Fact]
     public void ThePhantomBossStrikesWhereItAppearsAndItsDefeatCountsAsAKill()
     {
         var game = Level(4, 20);

@@ -18,7 +18,7 @@ public class ModeTests
     [Fact]
     public void OrbsHealBelowFullRaiseTheMultiplierAtFullAndVanish()
     {
-        var game = Game.AtMenu("2").Play();
+        var game = Game.AtMenu("2", ("Difficulty", "Hard")).Play();
         for (int i = 0; i < 60 && Player.Instance.health == 100; i++) game.Do("wait 0.5");
         for (int i = 0; i < 30 && Orb() == null; i++) game.Fight(AIDirector.Instance.enemiesDefeated + 1, 3);
         int health = Player.Instance.health;
@@ -36,13 +36,18 @@ public class ModeTests
         game.Do("wait 2");
         Assert.False(orb.activeSelf);
 
-        for (int i = 0; i < 30 && Orb() == null; i++) game.Fight(AIDirector.Instance.enemiesDefeated + 1, 3);
+        for (int i = 0; i < 30 && Orb() == null; i++) game.Fight(AIDirector.Instance.enemiesDefeated + 1, 3, heal: true);
         orb = Orb();
         Assert.NotNull(orb);
         game.Do("wait 4");
         Assert.True(orb.activeSelf);
-        game.Do("wait 4");
+        // Tapped in its last half second it still vanishes; handed out again by the pool, it can be taken.
+        game.Do("wait 1.2\n" + TapOn(orb) + "\nwait 1");
         Assert.False(orb.activeSelf);
+        for (int i = 0; i < 30 && !orb.activeSelf; i++) game.Fight(AIDirector.Instance.enemiesDefeated + 1, 3, heal: true);
+        multiplier = ScoreManager.Instance.scoreMultiplier;
+        game.Do(TapOn(orb));
+        Assert.Equal(multiplier + 0.5f, ScoreManager.Instance.scoreMultiplier, 2);
     }
 
     [Fact]
