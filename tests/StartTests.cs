@@ -44,7 +44,7 @@ public class StartTests
     public void TheIntroReachesTheMenuWhenTheDeviceListIsRefused()
     {
         var game = new Game();
-        while (Engine.SceneName != "0_Tutorial_Stage") game.Host.Frames(1);
+        for (int i = 0; i < 900 && Engine.SceneName != "0_Tutorial_Stage"; i++) game.Host.Frames(1);
         var closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
         closed.Start();
         GameDirector.Instance.deviceListURL = "http://127.0.0.1:" + ((System.Net.IPEndPoint)closed.LocalEndpoint).Port + "/devicelists/AndroidList";
