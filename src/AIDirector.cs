@@ -45,11 +45,11 @@ public class AIDirector : MonoBehaviour
 
         // Only these three exact difficulty values set a suffix. Any other value keeps the
         // previous suffix.
-        if(GameDirector.Instance.currentDifficulty == 1.0f)
+        if(GameDirector.Instance.currentDifficulty == DifficultyLevel.NORMAL)
             stageNameSuffix = "_Normal";
-        if(GameDirector.Instance.currentDifficulty == 1.7f)
+        if(GameDirector.Instance.currentDifficulty == DifficultyLevel.HARD)
             stageNameSuffix = "_Hard";
-        if(GameDirector.Instance.currentDifficulty == 2.2f)
+        if(GameDirector.Instance.currentDifficulty == DifficultyLevel.CRAZY)
             stageNameSuffix = "_Crazy";
     }
 
@@ -291,11 +291,11 @@ public class AIDirector : MonoBehaviour
 
     private void checkStageNameSuffix()
     {
-        if(GameDirector.Instance.currentDifficulty == 1.0f)
+        if(GameDirector.Instance.currentDifficulty == DifficultyLevel.NORMAL)
             stageNameSuffix = "_Normal";
-        if(GameDirector.Instance.currentDifficulty == 1.7f)
+        if(GameDirector.Instance.currentDifficulty == DifficultyLevel.HARD)
             stageNameSuffix = "_Hard";
-        if(GameDirector.Instance.currentDifficulty == 2.2f)
+        if(GameDirector.Instance.currentDifficulty == DifficultyLevel.CRAZY)
             stageNameSuffix = "_Crazy";
     }
 

@@ -106,7 +106,7 @@ public class EnemySpawner : MonoBehaviour {
     
     public IEnumerator spawnBoss() {
         // Above difficulty 1 the boss also brings 2×difficulty mixed adds.
-        if(GameDirector.Instance.currentDifficulty > 1) {
+        if(GameDirector.Instance.currentDifficulty > DifficultyLevel.NORMAL) {
             StartCoroutine("spawnMixedEnemy", (int)(2 * GameDirector.Instance.currentDifficulty));
         }
 

@@ -117,11 +117,11 @@ public class GameDirector : MonoBehaviour
 		
 		// Exact float comparison, so difficulty must be stored as exactly 1, 1.7f or 2.2f. Any
 		// other value leaves the suffix unset.
-		if(Instance.currentDifficulty == 1)
+		if(Instance.currentDifficulty == DifficultyLevel.NORMAL)
 			stageNameSuffix = "_Normal";
-		if(Instance.currentDifficulty == 1.7f)
+		if(Instance.currentDifficulty == DifficultyLevel.HARD)
 			stageNameSuffix = "_Hard";
-		if(Instance.currentDifficulty == 2.2f)
+		if(Instance.currentDifficulty == DifficultyLevel.CRAZY)
 			stageNameSuffix = "_Crazy";
 	}
 	
@@ -401,11 +401,11 @@ public class GameDirector : MonoBehaviour
 	
 	void checkStageNameSuffix()
 	{
-		if(Instance.currentDifficulty == 1)
+		if(Instance.currentDifficulty == DifficultyLevel.NORMAL)
 			stageNameSuffix = "_Normal";
-		if(Instance.currentDifficulty == 1.7f)
+		if(Instance.currentDifficulty == DifficultyLevel.HARD)
 			stageNameSuffix = "_Hard";
-		if(Instance.currentDifficulty == 2.2f)
+		if(Instance.currentDifficulty == DifficultyLevel.CRAZY)
 			stageNameSuffix = "_Crazy";
 	}
 	
@@ -415,11 +415,11 @@ public class GameDirector : MonoBehaviour
 	/// </summary>
 	public static string GetStageNameSuffix()
 	{
-		if(Instance.currentDifficulty == 1)
+		if(Instance.currentDifficulty == DifficultyLevel.NORMAL)
 			return "_Normal";
-		if(Instance.currentDifficulty == 1.7f)
+		if(Instance.currentDifficulty == DifficultyLevel.HARD)
 			return "_Hard";
-		if(Instance.currentDifficulty == 2.2f)
+		if(Instance.currentDifficulty == DifficultyLevel.CRAZY)
 			return "_Crazy";
 			
 		Debug.LogError("Could not return suffix, meaning we don't have a difficulty level...");

@@ -25,11 +25,11 @@ public class GoogleMenu : MonoBehaviour
 		
 		// The suffix is read once here. A later difficulty change is not seen until this menu is
 		// made again.
-		if(GameDirector.Instance.currentDifficulty == 1)
+		if(GameDirector.Instance.currentDifficulty == DifficultyLevel.NORMAL)
 			stageNameSuffix = "_Normal";
-		if(GameDirector.Instance.currentDifficulty == 1.7f)
+		if(GameDirector.Instance.currentDifficulty == DifficultyLevel.HARD)
 			stageNameSuffix = "_Hard";
-		if(GameDirector.Instance.currentDifficulty == 2.2f)
+		if(GameDirector.Instance.currentDifficulty == DifficultyLevel.CRAZY)
 			stageNameSuffix = "_Crazy";
 	}
 	

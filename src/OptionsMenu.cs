@@ -45,26 +45,26 @@ public class OptionsMenu : MonoBehaviour
     public void SetDifficulty(){
     	// Cycles normal (1), hard (1.7), crazy (2.2). The exact float checks mean any other stored
     	// value leaves difficulty unchanged.
-    	if (GameDirector.Instance.currentDifficulty == 1f)
+    	if (GameDirector.Instance.currentDifficulty == DifficultyLevel.NORMAL)
     	{
     		Debug.Log("HARD");
-    		GameDirector.Instance.currentDifficulty = 1.7f;
+    		GameDirector.Instance.currentDifficulty = DifficultyLevel.HARD;
     		SavedData.Instance.saveDifficulty();
     		difficultyText.text = "HARD";
     		difficultyText.Commit();
     	}
-    	else if (GameDirector.Instance.currentDifficulty == 1.7f)
+    	else if (GameDirector.Instance.currentDifficulty == DifficultyLevel.HARD)
     	{
     		Debug.Log("CRAZY");
-    		GameDirector.Instance.currentDifficulty = 2.2f;
+    		GameDirector.Instance.currentDifficulty = DifficultyLevel.CRAZY;
     		SavedData.Instance.saveDifficulty();
     		difficultyText.text = "GODS MUST BE CRAZY";
     		difficultyText.Commit();
     	}
-    	else if (GameDirector.Instance.currentDifficulty == 2.2f)
+    	else if (GameDirector.Instance.currentDifficulty == DifficultyLevel.CRAZY)
     	{
     		Debug.Log("NORMAL");
-    		GameDirector.Instance.currentDifficulty = 1f;
+    		GameDirector.Instance.currentDifficulty = DifficultyLevel.NORMAL;
     		SavedData.Instance.saveDifficulty();
     		difficultyText.text = "NORMAL";
     		difficultyText.Commit();
@@ -72,17 +72,17 @@ public class OptionsMenu : MonoBehaviour
     }
     
     void loadDifficultyText(){
-    	if (GameDirector.Instance.currentDifficulty == 1f)
+    	if (GameDirector.Instance.currentDifficulty == DifficultyLevel.NORMAL)
     	{
     		difficultyText.text = "NORMAL";
     		difficultyText.Commit();
     	}
-    	else if (GameDirector.Instance.currentDifficulty == 1.7f)
+    	else if (GameDirector.Instance.currentDifficulty == DifficultyLevel.HARD)
     	{
     		difficultyText.text = "HARD";
     		difficultyText.Commit();
     	}
-    	else if (GameDirector.Instance.currentDifficulty == 2.2f)
+    	else if (GameDirector.Instance.currentDifficulty == DifficultyLevel.CRAZY)
     	{
     		difficultyText.text = "GODS MUST BE CRAZY";
     		difficultyText.Commit();

@@ -1163,7 +1163,7 @@ public class Player : MonoBehaviour {
 				// A difficulty of exactly 2.2 zeroes health on any hit, so one touch kills.
 				// Otherwise negative health is clamped to 0 so the meter never shows a negative
 				// percentage.
-				if(health < 0 || GameDirector.Instance.currentDifficulty == 2.2f) {
+				if(health < 0 || GameDirector.Instance.currentDifficulty == DifficultyLevel.CRAZY) {
 					health = 0;
 				}
 			}

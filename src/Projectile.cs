@@ -32,7 +32,7 @@ public class Projectile : MonoBehaviour {
 		{
 			// Difficulty 1 leaves speed unchanged; otherwise it is divided by 1.1, e.g. difficulty
 			// 2.2 doubles it.
-			float projectileSpeedControl = GameDirector.Instance.currentDifficulty == 1f ? 1f : GameDirector.Instance.currentDifficulty / 1.1f;
+			float projectileSpeedControl = GameDirector.Instance.currentDifficulty == DifficultyLevel.NORMAL ? 1f : GameDirector.Instance.currentDifficulty / 1.1f;
 
 			transform.position += dirVector * (speed * projectileSpeedControl);  // watch out because there's no lerping! it's like a laser!
 			Collider[] hitEnemies = Physics.OverlapSphere(transform.position, attackRadius);

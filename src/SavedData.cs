@@ -79,17 +79,17 @@ public class SavedData : MonoBehaviour
 	{
 		// Uses exact float equality, so only 1, 1.7 and 2.2 are saved; any other difficulty leaves
 		// the stored value unchanged.
-		if(GameDirector.Instance.currentDifficulty == 1f)
+		if(GameDirector.Instance.currentDifficulty == DifficultyLevel.NORMAL)
 		{
 			Debug.Log("SAVENORMAL");
 			PlayerPrefs.SetString("Difficulty", "Normal");
 		}
-		else if(GameDirector.Instance.currentDifficulty == 1.7f)
+		else if(GameDirector.Instance.currentDifficulty == DifficultyLevel.HARD)
 		{
 			Debug.Log("SAVEHARD");
 			PlayerPrefs.SetString("Difficulty", "Hard");
 		}
-		else if(GameDirector.Instance.currentDifficulty == 2.2f)
+		else if(GameDirector.Instance.currentDifficulty == DifficultyLevel.CRAZY)
 		{
 			Debug.Log("SAVECRAZY");	
 			PlayerPrefs.SetString("Difficulty", "Crazy");
@@ -103,15 +103,15 @@ public class SavedData : MonoBehaviour
 		string currentDiff = PlayerPrefs.GetString("Difficulty", "Normal");
 		if(currentDiff == "Normal")
 		{
-			GameDirector.Instance.currentDifficulty = 1f;
+			GameDirector.Instance.currentDifficulty = DifficultyLevel.NORMAL;
 		}	
 		else if(currentDiff == "Hard")
 		{
-			GameDirector.Instance.currentDifficulty = 1.7f;	
+			GameDirector.Instance.currentDifficulty = DifficultyLevel.HARD;	
 		}
 		else if(currentDiff == "Crazy")
 		{
-			GameDirector.Instance.currentDifficulty = 2.2f;	
+			GameDirector.Instance.currentDifficulty = DifficultyLevel.CRAZY;	
 		}
 	}
 	
@@ -121,17 +121,17 @@ public class SavedData : MonoBehaviour
 	/// </summary>
 	public void saveStagesDefeated(int number)
 	{
-		if(GameDirector.Instance.currentDifficulty == 1.7f)
+		if(GameDirector.Instance.currentDifficulty == DifficultyLevel.HARD)
 			PlayerPrefs.SetInt("HardStagesDefeated", number);
-		else if(GameDirector.Instance.currentDifficulty == 2.2f)
+		else if(GameDirector.Instance.currentDifficulty == DifficultyLevel.CRAZY)
 			PlayerPrefs.SetInt("CrazyStagesDefeated", number);
 	}
 	
 	public int loadStagesDefeated()
 	{
-		if(GameDirector.Instance.currentDifficulty == 1.7f)
+		if(GameDirector.Instance.currentDifficulty == DifficultyLevel.HARD)
 			return PlayerPrefs.GetInt("HardStagesDefeated", 0);
-		else if(GameDirector.Instance.currentDifficulty == 2.2f)
+		else if(GameDirector.Instance.currentDifficulty == DifficultyLevel.CRAZY)
 			return PlayerPrefs.GetInt("CrazyStagesDefeated", 0);
 		return 0;
 	}

@@ -35,15 +35,15 @@ public class ScoreManager : MonoBehaviour {
 
 	void Start () 
 	{
-		if(GameDirector.Instance.currentDifficulty == 1f)
+		if(GameDirector.Instance.currentDifficulty == DifficultyLevel.NORMAL)
 		{
 			stageNameSuffix = "_Normal";
 		}
-		if(GameDirector.Instance.currentDifficulty == 1.7f)
+		if(GameDirector.Instance.currentDifficulty == DifficultyLevel.HARD)
 		{
 			stageNameSuffix = "_Hard";
 		}
-		if(GameDirector.Instance.currentDifficulty == 2.2f)
+		if(GameDirector.Instance.currentDifficulty == DifficultyLevel.CRAZY)
 		{
 			stageNameSuffix = "_Crazy";
 		}		

@@ -23,17 +23,17 @@ public class SurvivalDirector : MonoBehaviour {
 
         // Exact float compares: any difficulty other than 1, 1.7 or 2.2 leaves the suffix and
         // achievement ID null.
-        if (GameDirector.Instance.currentDifficulty == 1f) {
+        if (GameDirector.Instance.currentDifficulty == DifficultyLevel.NORMAL) {
             stageNameSuffix = "_Normal";
             achievementID = "ACHIEVEMENT_ID_07";
         }
 
-        if (GameDirector.Instance.currentDifficulty == 1.7f) {
+        if (GameDirector.Instance.currentDifficulty == DifficultyLevel.HARD) {
             stageNameSuffix = "_Hard";
             achievementID = "ACHIEVEMENT_ID_08";
         }
 
-        if (GameDirector.Instance.currentDifficulty == 2.2f) {
+        if (GameDirector.Instance.currentDifficulty == DifficultyLevel.CRAZY) {
             stageNameSuffix = "_Crazy";
             achievementID = "ACHIEVEMENT_ID_09";
         }
