@@ -31,8 +31,7 @@ public class MissionData : DefinitionsOga
         this.description = description;
         // Trimmed because this is the last CSV column and can still hold the '\r' from a CRLF line
         // end.
-        icon = icon.Trim();
-        this.icon = icon;       
+        this.icon = icon.Trim();
     }
     
     public override string ToString()

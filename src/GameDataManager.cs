@@ -53,7 +53,7 @@ public class GameDataManager : MonoBehaviour {
             string id = columns[0];
             
             missionSelector[id] = new MissionSelectorData(id,columns[1],columns[2],columns[3],columns[4],int.Parse(columns[5]),
-                (Enemy_Type)System.Enum.Parse(typeof(Enemy_Type),columns[6]),bool.Parse(columns[7].ToString()));
+                (Enemy_Type)System.Enum.Parse(typeof(Enemy_Type),columns[6]),bool.Parse(columns[7]));
         }
         
         yield return null;    

@@ -157,8 +157,6 @@ public class GameDirector : MonoBehaviour
 	void addDeviceToChartboostList()
 	{
 		ServicePointManager.ServerCertificateValidationCallback += UnsafeValidator;     
-		string url = deviceListURL;
-		WebResponse response = null;
 		NameValueCollection content = new NameValueCollection(); 
 		content.Add("name", "AndroidList"); 
 		content.Add("devices", SystemInfo.deviceUniqueIdentifier);
@@ -171,7 +169,7 @@ public class GameDirector : MonoBehaviour
 		{
 			using (WebClient client = new WebClient()) 
 			{ 
-				responseArray = client.UploadValues(url, "PUT", content); 
+				responseArray = client.UploadValues(deviceListURL, "PUT", content); 
 			} 
 		}
 		catch (WebException e)

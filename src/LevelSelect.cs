@@ -94,8 +94,7 @@ public class LevelSelect : MonoBehaviour
 	{
 		// The flare drifts 0.001 units left every frame, so its speed depends on the frame rate.
 		// textFlare puts it back where it started when it finishes.
-		Vector3 speed= new Vector3(0.001f,0,0);
-		flare.transform.position -= speed;
+		flare.transform.position -= new Vector3(0.001f,0,0);
 	}
 	
 	IEnumerator textFlare(){

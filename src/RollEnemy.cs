@@ -50,7 +50,7 @@ public class RollEnemy : MonoBehaviour
 	{
 		// Base health from the inspector is scaled by difficulty once, before Start; e.g. 100 at
 		// 1.7 becomes 170 after truncation.
-		health = (int) ((float) health * GameDirector.Instance.currentDifficulty);
+		health = (int) (health * GameDirector.Instance.currentDifficulty);
 		// Outside the tutorial, an object whose name contains "Hado" ignores the inspector value;
 		// the cast truncates the difficulty first, so 1.7 gives 500, not 850.
 		if(name.Contains("Hado") && !TutorialManager.Instance)
@@ -276,7 +276,7 @@ public class RollEnemy : MonoBehaviour
 			shiftVector = new Vector3(2,2,0);
 		}
 		
-		he = new HitEvent((int)((float) attackPower* GameDirector.Instance.currentDifficulty), transform.position, attackFX, true, "MELEE");
+		he = new HitEvent((int)(attackPower* GameDirector.Instance.currentDifficulty), transform.position, attackFX, true, "MELEE");
 		Collider[] hitColliders = Physics.OverlapSphere(transform.position+shiftVector, attackRadius);	
 		
 		for(int i = 0; i < hitColliders.Length; i++)
@@ -286,7 +286,7 @@ public class RollEnemy : MonoBehaviour
 		
 		yield return new WaitForSeconds(0.6f);
 		
-		he = new HitEvent((int)((float) attackPower* GameDirector.Instance.currentDifficulty), transform.position, attackFX, false, "MELEE");
+		he = new HitEvent((int)(attackPower* GameDirector.Instance.currentDifficulty), transform.position, attackFX, false, "MELEE");
 		hitColliders = Physics.OverlapSphere(transform.position+shiftVector, attackRadius);	
 		
 		for(int i = 0; i < hitColliders.Length; i++)
@@ -298,7 +298,7 @@ public class RollEnemy : MonoBehaviour
 	IEnumerator Attack()
 	{
 		guyMan.Play("Attack");
-		he = new HitEvent((int)((float) attackPower* GameDirector.Instance.currentDifficulty), transform.position, attackFX, false, "MELEE");
+		he = new HitEvent((int)(attackPower* GameDirector.Instance.currentDifficulty), transform.position, attackFX, false, "MELEE");
 		// In tutorial mode time slows to a tenth just before the hit lands, giving the player a
 		// readable cue.
 		if(!TutorialManager.Instance || (TutorialManager.Instance && !TutorialManager.Instance.tutorialMode))

@@ -193,8 +193,7 @@ public class SavedData : MonoBehaviour
 			return null;
 		
 		// int.Parse throws if the stored star string is not a number.
-		LevelSaveObject returnObj = new LevelSaveObject(levelName, int.Parse(PlayerPrefs.GetString(levelName)), PlayerPrefs.GetInt(levelName+"Score"));
-		return returnObj;
+		return new LevelSaveObject(levelName, int.Parse(PlayerPrefs.GetString(levelName)), PlayerPrefs.GetInt(levelName+"Score"));
 	}
 	
 	public void SaveTotalStars(int totalStars){

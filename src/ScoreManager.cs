@@ -68,13 +68,13 @@ public class ScoreManager : MonoBehaviour {
 	{	
 		if(dmgType.Contains("MELEE"))
 		{
-			score += (int) ((float) normalScore * scoreMultiplier);
+			score += (int) (normalScore * scoreMultiplier);
 		}
 		else
 		{
 			// Non-melee hits score a tenth of normal, truncated before multiplying, and raise the
 			// multiplier by 0.03.
-			score += (int) ((float) (normalScore/10) * scoreMultiplier);	
+			score += (int) ((normalScore/10) * scoreMultiplier);	
 			addMultiplier(0.03f);
 		}
 		addCombo();
@@ -91,7 +91,7 @@ public class ScoreManager : MonoBehaviour {
 	
 	public void addHeavy()
 	{
-		score += (int) ((float) heavyScore * scoreMultiplier);
+		score += (int) (heavyScore * scoreMultiplier);
 		addCombo();
 	}
 	
@@ -178,7 +178,7 @@ public class ScoreManager : MonoBehaviour {
 		int defenseBonus = (int) (Player.Instance.HealthPercentage() * 10);
 		
 		score+= offenseBonus;
-		score+= (int) (defenseBonus);
+		score+= defenseBonus;
 		
 		StarData stageData = MissionManager.Instance.GetStarData();
 		
@@ -203,7 +203,6 @@ public class ScoreManager : MonoBehaviour {
 			Debug.LogWarning("0 STARS!");
 		}
 		
-		string coroutineName = "displayFinalScores";
 		List<float> list = new List<float>();
 		list.Add(offenseBonus);
 		list.Add(defenseBonus);
@@ -211,7 +210,7 @@ public class ScoreManager : MonoBehaviour {
 		// count.
 		list.Add(0f);
 		list.Add(numStars);
-		StartCoroutine(coroutineName, list);
+		StartCoroutine("displayFinalScores", list);
 	}
 	
 	public IEnumerator displayFinalScores(List<float> list)
