@@ -168,9 +168,9 @@ public class MissionBar : MonoBehaviour {
         
 
         // 120 frames is about two seconds only at 60 fps.
-        int twoSeconds = 120;
-        while(missionDisplaying && twoSeconds > 0){
-            twoSeconds--;
+        int framesLeft = 120;
+        while(missionDisplaying && framesLeft > 0){
+            framesLeft--;
             yield return null;
         }
         startAnimating = true;

@@ -284,8 +284,8 @@ public class Player : MonoBehaviour {
 						lockControls(false);
 					}
 				}
-				GameObject aemmo = CFX_SpawnSystem.GetNextObject(downAttackFX, true);
-				aemmo.transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z);
+				GameObject fx = CFX_SpawnSystem.GetNextObject(downAttackFX, true);
+				fx.transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z);
 			}
 			
 			// After a down attack, invincibility lasts one more second after landing; after a
@@ -1172,8 +1172,8 @@ public class Player : MonoBehaviour {
 			camShake.camShake(.008f, .001f);
 			takingDamage = true;
 			
-			GameObject aemmo = CFX_SpawnSystem.GetNextObject(he.hitFX, true);
-			aemmo.transform.position = new Vector3(transform.position.x, transform.position.y + 2, transform.position.z);
+			GameObject fx = CFX_SpawnSystem.GetNextObject(he.hitFX, true);
+			fx.transform.position = new Vector3(transform.position.x, transform.position.y + 2, transform.position.z);
 			SoundManager.Instance.playSFX("boom2");
 			if(Random.Range(0, 50) < 25) {
 				SoundManager.Instance.playSFX("ouch1");
@@ -1209,8 +1209,8 @@ public class Player : MonoBehaviour {
 			}
 		}
 		else if(countered && !AIDirector.Instance.isExecution) {
-			GameObject afmo = CFX_SpawnSystem.GetNextObject(he.hitFX, true);
-			afmo.transform.position = new Vector3(transform.position.x, transform.position.y + 2, transform.position.z);
+			GameObject fx = CFX_SpawnSystem.GetNextObject(he.hitFX, true);
+			fx.transform.position = new Vector3(transform.position.x, transform.position.y + 2, transform.position.z);
 			if(transform.position.x < he.position.x) {
 				facingRight = true;
 			}

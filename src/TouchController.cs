@@ -233,16 +233,16 @@ public class TouchController : MonoBehaviour {
     /// Consumes the stored tap by resetting it to zero, so a tap is used once; an x of exactly 0
     /// never counts.
     /// </summary>
-    public bool touchLeft(int me) {
-        if (touchPosition.x > 0 && touchPosition.x < me && !justSwiped) {
+    public bool touchLeft(int screenMiddle) {
+        if (touchPosition.x > 0 && touchPosition.x < screenMiddle && !justSwiped) {
             touchPosition = Vector2.zero;
             return true;
         }
         return false;
     }
 
-    public bool touchRight(int me) {
-        if (touchPosition.x > me && !justSwiped) {
+    public bool touchRight(int screenMiddle) {
+        if (touchPosition.x > screenMiddle && !justSwiped) {
             touchPosition = Vector2.zero;
             return true;
         }
