@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 8 (touch and key controls) and job 25 (camera and background).</summary>
+/// <summary>Touch and key controls; the camera and the background.</summary>
 public class ControlTests
 {
     static Game InPlay() => Game.AtMenu("1").Play();

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 9: each enemy kind attacks; counters send a shot back; freezing; the boss's two forms.</summary>
+/// <summary>Each enemy kind attacks; counters send a shot back; freezing; the boss's two forms.</summary>
 public class EnemyTests
 {
     static readonly string[] Prefix = { "tutorial", "rain", "fire", "ice", "lightning" };

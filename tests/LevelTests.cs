@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 7, 12, 13 and 14: choose a level, its end, death, and pause.</summary>
+/// <summary>Choosing a level, its end, death, and pause.</summary>
 public class LevelTests
 {
     const string Windows = "UICam/Windows/";

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 19, 20 and 4: the upgrade store, the missions window, sign-in and scores.</summary>
+/// <summary>The upgrade store, the missions window, sign-in and scores.</summary>
 public class MenuTests
 {
     const string Menu = "UICam/Windows/WindowMenu";

@@ -2,7 +2,7 @@ using System.Globalization;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 11: a mission of each kind in the tables passes or fails by its rule, and its bar shows it.</summary>
+/// <summary>A mission of each kind in the tables passes or fails by its rule, and its bar shows it.</summary>
 public class MissionTests
 {
     [Theory]

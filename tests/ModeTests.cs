@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 15 (orbs), 16 (tutorial), 17 (survival), 18 (ending and credits) and 22 (achievements).</summary>
+/// <summary>Orbs, the tutorial, survival, the ending and credits, and achievements.</summary>
 public class ModeTests
 {
     static GameObject Orb() => Engine.AllSceneObjects().FirstOrDefault(g => g.name == "Orb(Clone)" && g.activeInHierarchy);

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 10: score, combo and multiplier; job 22's combo achievement.</summary>
+/// <summary>Score, combo and multiplier; the combo achievement.</summary>
 public class ScoreTests
 {
     [Fact]

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1, 2 and 23: launch, the stage intro, and saves across a restart.</summary>
+/// <summary>Launch, the stage intro, and saves across a restart.</summary>
 public class StartTests
 {
     [Theory]
