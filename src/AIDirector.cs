@@ -171,8 +171,8 @@ public class AIDirector : MonoBehaviour
             Player.Instance.MissionCompleteDance(true);
         }
 
-        // Runs on both pass and fail; the unlock rule is inside areWeSave.
-        areWeSave();
+        // Runs on both pass and fail; the unlock rule is inside unlockNextStage.
+        unlockNextStage();
 
         StartCoroutine (EndLevelMusic(pass));
 
@@ -245,7 +245,7 @@ public class AIDirector : MonoBehaviour
         }
     }
 
-    private void areWeSave()
+    private void unlockNextStage()
     {
         int stageCount = GetStageCount();
 

@@ -5,7 +5,7 @@ public class ResetDialog : tk2dUIExtNavigationElement {
 
 	public tk2dSprite fader;
 
-	#region implemented abstract members of tk2dUINavigationState
+	#region implemented abstract members of tk2dUIExtNavigationElement
 
 	public override void OnNavigatedTo (Dictionary<string, object> args)
 	{

@@ -55,9 +55,9 @@ public class SavedData : MonoBehaviour
 		return PlayerPrefs.GetString("Sound", "true");
 	}
 	
-	public void saveMusic(bool soundEnabled)
+	public void saveMusic(bool musicEnabled)
 	{
-		PlayerPrefs.SetString("Music", soundEnabled.ToString());
+		PlayerPrefs.SetString("Music", musicEnabled.ToString());
 	}
 	
 	public string loadMusic()
@@ -164,19 +164,19 @@ public class SavedData : MonoBehaviour
 		PlayerPrefsX.SetStringArray("stageUnlocks", unlocks.ToArray());
 	}
 	
-	public void saveDefeatedBosses(List<string> unlocks, string id)
+	public void saveDefeatedBosses(List<string> bosses, string id)
 	{
-		PlayerPrefsX.SetStringArray(id, unlocks.ToArray());
+		PlayerPrefsX.SetStringArray(id, bosses.ToArray());
 	}
 	
 	public List<string> loadDefeatedBosses(string id)
 	{
-		string[] unlocks = PlayerPrefsX.GetStringArray(id);	
+		string[] bosses = PlayerPrefsX.GetStringArray(id);	
 		
 		List<string> list = new List<string>();
-		for (int i=0;i<unlocks.Length;i++)
+		for (int i=0;i<bosses.Length;i++)
         {
-            list.Add(unlocks[i]);
+            list.Add(bosses[i]);
         }
         return list;		
 	}
